@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public abstract class MonoSingleton<T> : MonoBehaviour where T: MonoSingleton<T> {
+
+    private static T _instance;
+    public static T Instance {
+        get {
+            if (_instance != null) 
+                return _instance;
+            _instance = FindObjectOfType<T>();
+            if (_instance != null) 
+                return _instance;
+            var name = typeof(T).Name;
+            var gameObject = new GameObject("_" + name, typeof(T));
+            _instance = gameObject.GetComponent<T>();
+            return _instance;
+        }
+    }
+
+    protected virtual void Awake() {
+        if (_instance == null)
+            _instance = this as T;
+        if (_instance != null && _instance != this) {
+            Debug.LogErrorFormat("Instance {0} already exist! ", this);
+            DestroyImmediate(gameObject);
+            return;    
+        }
+        Debug.LogFormat("Create Singleton {0}", this);
+        
+        OnSingletonInit();
+    }
+
+    protected virtual void OnDestroy() {
+        OnSingletonDestroy();
+        _instance = null;
+        Debug.LogFormat("Destroy Singleton {0}", this);
+    }
+
+    protected virtual void OnSingletonInit() {
+        
+    }
+
+    protected virtual void OnSingletonDestroy() {
+        
+    }
+
+}

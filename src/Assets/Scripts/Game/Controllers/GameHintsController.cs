@@ -1,0 +1,50 @@
+using System.Collections;
+using UnityEngine;
+
+public class GameHintsController : MonoBehaviour
+{
+    private Coroutine _scenario;
+
+    void Awake()
+    {
+        MessagesSystem.AddListener<GameRestartUIMessage>(OnGameRestartUIMessage);
+    }
+
+    private void OnDestroy()
+    {
+        MessagesSystem.RemoveListener<GameRestartUIMessage>(OnGameRestartUIMessage);
+    }
+
+    private void OnGameRestartUIMessage(object sender, GameRestartUIMessage msg)
+    {
+        if (msg.AfterFirstTutor)
+        {
+            return;
+        }
+
+        if (MonoSingleton<GameApp>.Instance.UserData.GameHint1Shown)
+        {
+            return;
+        }
+
+        for (var i = 1; i <= ScriptableSingleton<GameSettings>.Instance.GetLevelsCount(); i++)
+        {
+            if (MonoSingleton<GameApp>.Instance.UserData.GetLevelTopGrade(i) >= 10)
+            {
+                return;
+            }
+        }
+
+        if (_scenario == null)
+        {
+            _scenario = StartCoroutine(ScenarioCoroutine());
+        }
+    }
+
+    private IEnumerator ScenarioCoroutine()
+    {
+        yield return new WaitWhileAnyMenuOpen();
+        MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.GameHint);
+        _scenario = null;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class RequirementBase : ScriptableObject
+{
+    public abstract bool Check();
+}

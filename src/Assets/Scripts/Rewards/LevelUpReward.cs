@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "LevelUpReward", menuName = ("Rewards/LevelUpReward"))]
+public class LevelUpReward : ResourceReward
+{
+    public override Resource Type => Resource.OpenLevel;
+
+    public override RewardResult Award()
+    {
+        var val = Math.Min(GameApp.Instance.UserData.Get(Type) + Amount, ScriptableSingleton<GameSettings>.Instance.GetLevelsCount());
+        GameApp.Instance.UserData.Set(Type, val);
+        return new ResourceRewardResult(Type, Amount);
+    }
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class MenuStackHiderAllUI : MonoBehaviour
+{
+    [SerializeField] private Object _target;
+    [SerializeField] private bool _show;
+
+    void Start()
+    {
+        MessagesSystem.AddListener<MenuApperanceMessage>(OnMenuApperance);
+        var anyOpened = MonoSingleton<MenuManagerUI>.Instance.IsAnyOpen();
+        ActiveTarget(anyOpened ? _show : !_show);
+    }
+
+    private void OnDestroy()
+    {
+        MessagesSystem.RemoveListener<MenuApperanceMessage>(OnMenuApperance);
+    }
+
+    private void OnMenuApperance(object sender, MenuApperanceMessage msg)
+    {
+        if (msg.Event == MenuApperanceMessage.EventType.Appear)
+        {
+            ActiveTarget(_show);
+            return;
+        }
+        if (msg.Event == MenuApperanceMessage.EventType.ExitComplete)
+        {
+            ActiveTarget(!_show);
+            return;
+        }
+    }
+
+    private void ActiveTarget(bool active)
+    {
+        if (_target is GameObject)
+        {
+            (_target as GameObject).SetActive(active);
+        }
+        else if (_target is Behaviour)
+        {
+            (_target as Behaviour).enabled = active;
+        }
+    }
+}

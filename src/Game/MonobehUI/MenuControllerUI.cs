@@ -1,0 +1,185 @@
+using System;
+using System.Collections;
+using System.Globalization;
+
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolver
+{
+	[SerializeField] WeaponUnlockedSplashUI		_splash;
+
+	Coroutine _inviteCoroutine;
+
+	public bool DeadlockContinue { get; private set; }
+
+	public void OpenSettings()
+	{
+		if (MonoSingleton<Game>.Instance.TutorialMode)
+			return;
+		
+		MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Settings);
+	}
+
+	public void OpenShop()
+	{
+		if (MonoSingleton<Game>.Instance.TutorialMode)
+			return;
+
+		ShopMenuUI.Push();
+	}
+
+	public void OpenPromocodeInvite()
+	{
+		if (MonoSingleton<Game>.Instance.TutorialMode)
+			return;
+		
+		if (_inviteCoroutine == null)
+		{
+			_inviteCoroutine = StartCoroutine(PromocodeInviteCoroutine());
+		}
+	}
+
+	protected override void OnSingletonInit()
+	{
+		MessagesSystem.AddListener<TopGradeMessage>(OnTopGradeMessage);
+		MessagesSystem.AddListener<GameEndMessage>(OnGameEnd);
+		MessagesSystem.AddListener<GameStartMessage>(OnGameStart);
+		MessagesSystem.AddListener<BoosterUpgradeTryMessage>(OnBoosterUpgradeTryMessage);
+	}
+
+	protected override void OnSingletonDestroy()
+	{
+		MessagesSystem.RemoveListener<GameEndMessage>(OnGameEnd);
+		MessagesSystem.RemoveListener<GameStartMessage>(OnGameStart);
+		MessagesSystem.RemoveListener<BoosterUpgradeTryMessage>(OnBoosterUpgradeTryMessage);
+		MessagesSystem.RemoveListener<TopGradeMessage>(OnTopGradeMessage);
+	}
+	
+	void Start()
+	{		
+		Game.Instance.SetDeadlockResolver(this);
+		StartCoroutine(AppStartCoroutine());
+		StartCoroutine(AppUpdateCoroutine());
+	}
+
+	IEnumerator PromocodeInviteCoroutine()
+	{
+		yield return MonoSingleton<InvitesControllerMB>.Instance.CheckInviteReward(
+			WaitPromoCodeReward,
+			(error) => {}
+		);
+		MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.PromoCodeInvite);
+		_inviteCoroutine = null;
+	}
+
+	IEnumerator WaitPromoCodeReward(RewardBase reward)
+	{
+		yield return PromoCodeRewardUI.Change(reward);
+		yield return new WaitWhile(() => MonoSingleton<MenuManagerUI>.Instance.InStack(MenuType.PromoCodeReward));
+	}
+
+	IEnumerator AppStartCoroutine()
+	{
+		var region = RegionInfo.CurrentRegion;
+
+		if (Kochava.Tracker.GetConsentGrantedOrNotRequired() == false
+			&& Kochava.Tracker.GetConsentShouldPrompt())
+		{
+			Kochava.Tracker.SetConsentPrompted();
+			MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Terms);
+		}
+
+		yield return new WaitWhileAnyMenuOpen();
+		
+		if (MonoSingleton<GameApp>.Instance.UserData.Get(Resource.TutorPassed) <= 0)
+		{
+			MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Tutorial);
+		}
+		else
+		{
+			yield return MonoSingleton<InvitesControllerMB>.Instance.CheckInviteReward(WaitPromoCodeReward,
+				(error) => {}
+			);
+		}
+	}
+
+	IEnumerator AppUpdateCoroutine()
+	{
+		while (true)
+		{	
+#if UNITY_ANDROID || UNITY_STANDALONE
+			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer)
+			{
+				if (Input.GetKeyDown(KeyCode.Escape) 
+					&& !MonoSingleton<MenuManagerUI>.Instance.InStack(MenuType.Quit) 
+					&& !MonoSingleton<HintsManagerUI>.Instance.IsModalOpen())
+				{
+					MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Quit);
+				}
+			}
+#endif
+			yield return null;
+		}
+	}
+
+	private void OnTopGradeMessage(object sender, TopGradeMessage msg)
+	{
+		if (msg.Game.TutorialMode)
+			return;
+		
+		var manager = ScriptableSingleton<GameSettings>.Instance;
+		if (msg.TopGrade < 3 || msg.TopGrade == manager.GetTileMaxGrade(msg.Level))
+			return;
+
+		var tileType = manager.GetTileGradeInfo(msg.Level, msg.TopGrade).Type;
+		if (tileType != TileGradeType.Gun)
+			return;
+
+		_splash.Show(msg.Level, msg.TopGrade);
+	}
+
+	void OnGameEnd(object sender, GameEndMessage msg)
+	{	
+		MonoSingleton<MenuManagerUI>.Instance.PopAll();
+		if (msg.Result.Result == GameResult.Type.GameComplete)
+		{
+			MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.GameComplete, msg.Result);
+		}
+		else
+		{
+			MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.GameOver, msg.Result);
+		}
+	}
+
+	void OnGameStart(object sender, GameStartMessage msg)
+	{
+		if (!msg.Game.TutorialMode)
+			MonoSingleton<MenuManagerUI>.Instance.PopAll();
+	}
+
+	void OnBoosterUpgradeTryMessage(object sender, BoosterUpgradeTryMessage msg)
+	{
+		if (msg.Success)
+			return;
+
+		StartCoroutine(TryUpgradeLocked());
+	}
+
+	IEnumerator TryUpgradeLocked()
+	{
+		yield return new WaitForSeconds(0.5f);
+		yield return BubbleHintUI.Show("", "text_upgrade_locked", "text_tapcontinue");
+	}
+
+	public Coroutine ResolveDeadlock()
+	{
+		return StartCoroutine(ResolveDeadlockCoroutine());
+	}
+
+	IEnumerator ResolveDeadlockCoroutine()
+	{
+		yield return BubbleHintUI.ShowYesNoBig("title_deadlock", "text_deadlock2", "button_continue", "button_restart");
+		DeadlockContinue = !BubbleHintUI.IsCancel;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BoardChangedMessage : GameMessage
+{
+    public BoardChangedMessage(Game game) : base(game)
+    {
+    }
+}

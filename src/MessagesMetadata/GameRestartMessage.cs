@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameRestartMessage : GameMessage
+{
+    public GameRestartMessage(Game game) : base(game)
+    {
+    }
+}
