@@ -574,7 +574,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
             return;
         }
 
-        if (_stateMachine.SwitchState(state) == StateMachine<GameState>.SwitchResult.InProgress)
+        if (_stateMachine.SwitchState(state) == SwitchStateResult.Success)
         {
             MessagesSystem.Send(this, new GameStateMessage(this, State));
         }

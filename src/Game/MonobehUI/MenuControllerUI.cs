@@ -142,7 +142,7 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 	void OnGameEnd(object sender, GameEndMessage msg)
 	{	
 		MonoSingleton<MenuManagerUI>.Instance.PopAll();
-		if (msg.Result.Result == GameResult.Type.GameComplete)
+		if (msg.Result.Result == GameResults.State.Win)
 		{
 			MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.GameComplete, msg.Result);
 		}

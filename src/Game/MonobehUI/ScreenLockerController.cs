@@ -41,7 +41,7 @@ public class ScreenLockerController : MonoBehaviour
 	{	 
 		switch (msg.Event)
 		{
-		case PurchasesEventMessage.EventType.TryBuyItem:
+		case PurchasesEventMessage.EventType.StartBuy:
 			Active(sender, true);
 			break;
 		default:

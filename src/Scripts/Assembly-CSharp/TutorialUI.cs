@@ -186,14 +186,14 @@ public class TutorialUI : BaseMenuUI
             }
         }
         
-        NewGameMenuUI.Change(-1, _firstTutor);
+        NewGameMenuUI.Change(-1, _firstTutor, false);
     }
     
     private void OnTutorialPartPassed(TutorialPartPassedMessage.PartType part)
     {
-        var startMode = FromMenu != null && FromMenu.Type == MenuType.MainMenu
-            ? TutorialPartPassedMessage.StartMode.MainMenu
-            : TutorialPartPassedMessage.StartMode.NewGame;
+        var startMode = FromMenu != null && FromMenu.Type == MenuType.Settings
+            ? TutorialPartPassedMessage.StartMode.Settings
+            : TutorialPartPassedMessage.StartMode.Intro;
         MessagesSystem.Send(this, new TutorialPartPassedMessage(part, startMode));
     }
 

@@ -7,6 +7,9 @@ public class Dispatcher : MonoSingleton<Dispatcher> {
     private List<Action> _invokeActions = new List<Action>();
     private List<Action> _tickActions = new List<Action>();
 
+    protected override void OnSingletonInit() {
+        DontDestroyOnLoad(gameObject);
+    }
     
     public void Invoke(Action action) {
         lock (_invokeActions) {

@@ -104,7 +104,7 @@ public static class InputWrapper
                 if (_touchBegan)
                 {
                     var gesture = new Gesture(
-                        _movedFlag ? GestureType.Moved : GestureType.Simple, DateTime.Now - _touchBeganTime,
+                        _movedFlag ? GestureType.Swipe : GestureType.Simple, DateTime.Now - _touchBeganTime,
                         touch.position - _startTouch);
                     _touchBegan = false;
                     _touchBeganTime = DateTime.MinValue;

@@ -1,5 +1,4 @@
 using System;
-using DrataroUtils;
 using Kochava;
 using UnityEngine;
 using UnityEngine.Events;
@@ -53,7 +52,7 @@ public class KochavaController : AnalyticsBase
     public string kochavaPartnerName = "";
     public string kochavaPartnerApp = "";
 
-    protected void _OnInit()
+    protected override void OnInit()
     {
         string kochavaAppId = appGUID_UnityEditor;
         if (appGUID_Android.Length > 0)

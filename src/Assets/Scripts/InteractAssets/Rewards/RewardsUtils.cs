@@ -10,7 +10,7 @@ public static class RewardsUtils
         return results;
     }
 
-    public static List<TReward> DecompositeRewards<TReward>(RewardBase reward, Func<TReward, bool> predicateCallback = null) where TReward : RewardBase
+    public static List<TReward> DecompositeRewards<TReward>(this RewardBase reward, Func<TReward, bool> predicateCallback = null) where TReward : RewardBase
     {
         var rewards = new List<TReward>();
         _InternalDecompositeRewards(reward, rewards, predicateCallback);

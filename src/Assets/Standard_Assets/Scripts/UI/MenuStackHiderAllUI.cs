@@ -19,7 +19,7 @@ public class MenuStackHiderAllUI : MonoBehaviour
 
     private void OnMenuApperance(object sender, MenuApperanceMessage msg)
     {
-        if (msg.Event == MenuApperanceMessage.EventType.Appear)
+        if (msg.Event == MenuApperanceMessage.EventType.Enter)
         {
             ActiveTarget(_show);
             return;

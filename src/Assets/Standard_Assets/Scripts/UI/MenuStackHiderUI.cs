@@ -25,7 +25,7 @@ public class MenuStackHiderUI : MonoBehaviour
         {
             return;
         }
-        if (msg.Event == MenuApperanceMessage.EventType.Appear)
+        if (msg.Event == MenuApperanceMessage.EventType.Enter)
         {
             ActiveTarget(_show);
             return;

@@ -72,7 +72,7 @@ public abstract class HintBaseUI : MonoBehaviour
         Debug.LogFormat("-> HINT Play [{0}]", anim);
         var track = Anim.AnimationState.SetAnimation(0, anim, false);
         
-        yield return new WaitForSpineTrack(track);
+        yield return new WaitForSpineAnimationComplete(track);
         Debug.LogFormat("-> END HINT Play [{0}]", anim);
     }
     

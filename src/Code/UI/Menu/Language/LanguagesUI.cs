@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BubbleShooter.Code.Utils.Extensions;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Cirrus.Events;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,5 @@
+public enum GameLanguage
+{
+    English,
+    Russian,
+}

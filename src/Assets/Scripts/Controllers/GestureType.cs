@@ -1,0 +1,5 @@
+public enum GestureType
+{
+    Simple,
+    Swipe,
+}

@@ -1,0 +1,4 @@
+public interface ISoundController
+{
+    void Play(SoundId id);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WaitWhileAnyMenuOpen : CustomYieldInstruction
+{
+    public override bool keepWaiting => MonoSingleton<MenuManagerUI>.Instance.IsAnyOpen();
+}

@@ -1,0 +1,5 @@
+public interface ICooldown
+{
+    bool IsCharging { get; }
+    void Discharge();
+}

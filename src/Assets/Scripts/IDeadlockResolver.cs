@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IDeadlockResolver
+{
+    bool DeadlockContinue { get; }
+    Coroutine ResolveDeadlock();
+}

@@ -1,0 +1,5 @@
+public interface IGameDebug
+{
+    void GameOver();
+    void GameWin();
+}

@@ -1,0 +1,8 @@
+public enum InviteError
+{
+    Ok,
+    AuthorizationError,
+    InternetConnectionError,
+    RequestError,
+    InvalidCode,
+}

@@ -1,0 +1,19 @@
+public enum Resource
+{
+    UndoBooster,
+    UpgradeBooster,
+    ClearBooster,
+    HammerBooster,
+    UndoTS,
+    UpgradeTS,
+    ClearTS,
+    HammerTS,
+    RemoveAds,
+    OpenLevel,
+    TopScore,
+    TutorPassed,
+    TutorUpgradePassed,
+    VideoRewardsCounter,
+    VideoRewardsCounterTS,
+    InviterRewardCounter,
+}

@@ -1,0 +1,11 @@
+public enum HeaderType
+{
+    Default,
+    Short,
+    Settings,
+    GameOver,
+    Shop,
+    GameComplete,
+    NewGame,
+    Tutorial,
+}

@@ -1,0 +1,5 @@
+public enum HintType
+{
+    BubbleHint,
+    OneButtonHint,
+}

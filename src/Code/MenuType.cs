@@ -1,0 +1,22 @@
+public enum MenuType
+{
+    Main,
+    Game,
+    NewGame,
+    Settings,
+    Language,
+    Shop,
+    Purchase,
+    GameOver,
+    GameComplete,
+    Tutorial,
+    Terms,
+    Quit,
+    Rate,
+    Notifications,
+    PromoCodeActivation,
+    PromoCodeInvite,
+    PromoCodeReward,
+    GameHint,
+    GunsCollection,
+}

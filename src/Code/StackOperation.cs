@@ -1,0 +1,6 @@
+public enum StackOperation
+{
+    Push,
+    Pop,
+    Change,
+}

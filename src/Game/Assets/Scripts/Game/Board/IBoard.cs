@@ -1,0 +1,5 @@
+public interface IBoard
+{
+    int GetTopGrade();
+    Tile GetTopGradeTile();
+}

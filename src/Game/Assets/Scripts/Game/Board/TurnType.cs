@@ -1,0 +1,7 @@
+public enum TurnType
+{
+    Left,
+    Right,
+    Up,
+    Down,
+}

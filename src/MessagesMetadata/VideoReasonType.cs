@@ -1,0 +1,6 @@
+public enum VideoReasonType
+{
+    Bonus,
+    HelpSpin,
+    StartWithGrade,
+}

@@ -1,0 +1,10 @@
+public enum TutorialPartType
+{
+    GamePlay,
+    Undo,
+    Upgrade,
+    Clear,
+    Hammer,
+    AskPromo,
+    End,
+}

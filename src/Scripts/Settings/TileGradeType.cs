@@ -1,0 +1,5 @@
+public enum TileGradeType
+{
+    Box,
+    Gun,
+}

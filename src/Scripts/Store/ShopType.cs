@@ -1,0 +1,7 @@
+public enum ShopType
+{
+    UndoShop,
+    UpgrdeShop,
+    ClearShop,
+    HummerShop,
+}

@@ -1,0 +1,5 @@
+public interface IInSyntax<T>
+{
+    T Id { get; }
+    IGotoSyntax<T> Goto(T stateId);
+}

@@ -1,0 +1,7 @@
+public enum SwitchStateResult
+{
+    Success,
+    AlreadyInTransition,
+    TransitionNotExist,
+    TransitionIsLocked,
+}
