@@ -48,13 +48,40 @@ namespace Game.Tests
             return view;
         }
 
-        /// <summary>Writes the saved data that a test starts from (PlayerPrefs' file) before the start.</summary>
-        public static string WithPrefs(string json)
+        /// <summary>
+        /// A start on saved data: the first start past the terms, the game's own UserData marked past the tutorial,
+        /// given the board (rows top to bottom, 0 empty) and edited, saved by the game, then a new start.
+        /// </summary>
+        public static Session Saved(int[][] rows = null, Action<UserData> edit = null, int level = 1)
         {
-            var path = Path.Combine(Path.GetTempPath(), "guns-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(path);
-            File.WriteAllText(Path.Combine(path, "prefs.json"), json);
-            return path;
+            var s = new Session();
+            s.Run("click Yes");
+            var data = GameApp.Instance.UserData;
+            data.Set(Resource.TutorPassed, 1);
+            if (rows != null)
+            {
+                var snapshot = new BoardSnapshot(rows.Length == 5 ? BoardSize.Size5x5 : BoardSize.Size4x4);
+                for (int y = 0; y < rows.Length; y++)
+                    for (int x = 0; x < rows[y].Length; x++)
+                        snapshot.SetGrade(x, y, rows[y][x]);
+                data.GameStateData.UpdateBoard(snapshot);
+                data.GameStateData.TilesLevel = level;
+            }
+            edit?.Invoke(data);
+            GameApp.Instance.SaveUserData();
+            s.Start();
+            return s;
+        }
+
+        /// <summary>The board of a view: rows top to bottom, 0 for an empty cell.</summary>
+        public static int[][] Board(string view)
+        {
+            var lines = view.Split('\n');
+            int at = Array.FindIndex(lines, l => l.StartsWith("board "));
+            var rows = new System.Collections.Generic.List<int[]>();
+            for (int i = at + 1; i < lines.Length && lines[i].StartsWith(" "); i++)
+                rows.Add(Array.ConvertAll(lines[i].Split(' ', StringSplitOptions.RemoveEmptyEntries), c => c == "." ? 0 : int.Parse(c)));
+            return rows.ToArray();
         }
 
         public void Dispose()
