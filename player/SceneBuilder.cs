@@ -23,6 +23,8 @@ namespace Player
             camera.gameObject.tag = "MainCamera";
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
+            // The strings table loads first: its load announces English, which GameApp would save over the kept language.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Localization).TypeHandle);
             // Objects that outlive a scene load (DontDestroyOnLoad) are not made twice.
             if (Object.FindObjectOfType<GameApp>() == null) new GameObject("GameApp").AddComponent<GameApp>();
             if (Object.FindObjectOfType<KochavaController>() == null) BuildKochava();
@@ -53,6 +55,9 @@ namespace Player
             k.intelligentConsentManagement = true;
             k.attributionChangeEvent = new KochavaController.AttributionChangeEvent();
             k.consentStatusChangeEvent = new KochavaController.ConsentStatusChangeEvent();
+            // The other analytics live on the same persistent object: their listeners are never removed, so one of each for the program.
+            k.gameObject.AddComponent<FBController>();
+            k.gameObject.AddComponent<FirebaseAnalyticsController>();
         }
 
         static Transform BuildBoard(GameObject canvas)
@@ -179,8 +184,6 @@ namespace Player
             c.AddComponent<InvitesControllerMB>();
             c.AddComponent<SocialControllerMB>();
             c.AddComponent<FirebaseController>();
-            c.AddComponent<FBController>();
-            c.AddComponent<FirebaseAnalyticsController>();
 
             var explosion = Node(templates, "Explosion", 0, 0, 240, 240);
             explosion.AddComponent<Animator>();
@@ -567,9 +570,9 @@ namespace Player
             var debug = Add<GameDebug>(canvas, "GameDebug", 0, -920, Width, 80);
             var actions = new (string name, Action act, string label)[]
             {
-                ("GameWin", debug.GameWin, "Win"), ("GameLose", debug.GameLose, "Lose"), ("ClearData", debug.ClearData, "Clear"),
+                ("GameWin", debug.GameWin, "Win"), ("GameLose", debug.GameLose, "Lose"), ("ClearData", debug.ClearData, "Clear data"),
                 ("ToggleTimeScale", debug.ToggleTimeScale, "SLOW OFF"), ("ToggleFrameRate", debug.ToggleFrameRate, ""),
-                ("DisableAds", debug.DisableAds, ""), ("PromoCodeEnter", debug.PromoCodeEnter, "Promo"),
+                ("DisableAds", debug.DisableAds, ""), ("PromoCodeEnter", debug.PromoCodeEnter, "Promo code"),
             };
             var labels = new Text[actions.Length];
             for (int i = 0; i < actions.Length; i++)

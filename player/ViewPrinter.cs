@@ -141,6 +141,8 @@ namespace Player
             foreach (var t in texts) sb.Append("\n  text: ").Append(t);
             foreach (var f in root.GetComponentsInChildren<InputField>())
                 sb.Append("\n  input ").Append(f.name).Append(": ").Append(f.text);
+            foreach (var g in root.GetComponentsInChildren<GunGradeUI>().Select(g => g.GetComponent<Image>()).Where(i => i.enabled && i.sprite != null))
+                sb.Append("\n  image ").Append(g.name).Append(": ").Append(g.sprite.name);
             if (clickable.Count > 0)
                 sb.Append("\n  buttons: ").Append(string.Join(", ", clickable.Select(s =>
                 {

@@ -37,7 +37,8 @@ namespace UnityEngine
             }
         }
 
-        static readonly LocalUser _localUser = new LocalUser();
+        static LocalUser _localUser = new LocalUser();
+        internal static void Reset() => _localUser = new LocalUser();   // a new start of the program is signed out
         public static ILocalUser localUser => _localUser;
     }
 }

@@ -131,6 +131,7 @@ namespace UnityEngine
             Input.Clear();
             PlayerPrefs.ResetCache();
             Application.ResetSettings();
+            Social.Reset();
             Random.Reseed();
             QuitRequested = false;
             _sceneRequested = false;

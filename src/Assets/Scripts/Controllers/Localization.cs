@@ -94,6 +94,7 @@ public static class Localization
         }
 
         var languages = new List<GameLanguage>();
+        var columns = new List<int>();
         var langRow = rows.First().Split('\t');
         for (var col = 1; col < langRow.Length; col++)
         {
@@ -103,6 +104,7 @@ public static class Localization
             if (EnumUtils.TryParse(lang, out gameLanguage, true))
             {
                 languages.Add(gameLanguage);
+                columns.Add(col);
                 _strings[gameLanguage] = new LocalStrings {Keys = new Dictionary<string, string>()};
             }
             else
@@ -121,7 +123,7 @@ public static class Localization
             for (int j = 0; j < languages.Count; j++)
             {
                 var language = languages[j];
-                var val = !debugMode ? text[j + 1].Trim() : $"[{key}]";
+                var val = !debugMode ? text[columns[j]].Trim() : $"[{key}]";
                 val = val.Replace("\\n", "\n");
                 _strings[language].Keys.Add(key, val);
             }

@@ -124,7 +124,7 @@ public class PromoCodeActivationUI : BaseMenuUI
 
     private IEnumerator AnimSuccessCoroutine()
     {
-        var rewards = _successContainer.GetComponentsInChildren<ResourceRewardViewUI>();
+        var rewards = _successContainer.GetComponentsInChildren<ResourceRewardViewUI>(true);
         foreach (var r in rewards)
         {
             r.SetRewardData( GameSettings.Instance.InvitedReward, "+");
