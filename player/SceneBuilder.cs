@@ -468,7 +468,8 @@ namespace Player
             var button = MakeButton(slot, "Item" + index, null, null, 0, 100, 190, 400);
             Set(item, "_button", button);
             Set(item, "_description", MakeText(button.gameObject, "Description", "", 0, 100));
-            Set(item, "_price", MakeText(button.gameObject, "Price", "", 0, -100));
+            var price = MakeText(button.gameObject, "Price", "", 0, -100);
+            Set(item, "_price", index == 1 ? Localized(price, "button_free") : price); // slot 1 is the free (video) item
             Set(item, "_timer", MakeText(button.gameObject, "Timer", "", 0, -150));
             var skip = MakeButton(slot, "Skip" + index, null, null, 0, -220, 190, 100);
             var spine = skip.gameObject.AddComponent<ButtonSpineUI>();

@@ -40,6 +40,19 @@ namespace Player
             var boosters = Resources.FindObjectsOfTypeAll<BoosterButtonUI>().Where(b => b != null && !IsTemplate(b.gameObject)).ToList();
             if (boosters.Count > 0)
                 sb.AppendLine("boosters: " + string.Join("  ", boosters.Select(b => $"{b.name.ToLowerInvariant()} {TextOf(b, "_textCount")}")));
+            // The grade bar's elements in view (closed ones in brackets), the weapon splash and the upgrade hint's hand.
+            var bar = Object.FindObjectOfType<GunGradesScrollControllerUI>();
+            if (bar != null)
+                sb.AppendLine("grades: " + string.Join(" ", bar.GetComponentsInChildren<GunGradeElementUI>().Where(e => InView(e)).Select(e => e.IsOpened ? $"{e.Grade}" : $"({e.Grade})")));
+            var splash = Object.FindObjectOfType<WeaponUnlockedSplashUI>();
+            if (splash != null) sb.AppendLine("splash: weapon unlocked " + (SceneKit.Get(splash, "_gunImage") as Image)?.sprite?.name);
+            var tutor = Object.FindObjectOfType<UpgradeBoosterTutorialController>();
+            var hand = tutor != null ? SceneKit.Get(tutor, "_handGraphic") as SkeletonGraphic : null;
+            if (hand != null && hand.gameObject.activeInHierarchy)
+            {
+                var at = game?.TilesContainer.GetComponentsInChildren<Tile>().FirstOrDefault(t => t.transform.position == hand.transform.position);
+                sb.AppendLine("hand: " + (at != null ? $"on the tile {at.Coords.x} {at.Coords.y}" : "shown"));
+            }
 
             foreach (var menu in OpenMenus())
                 sb.AppendLine("menu: " + menu.Type + Describe(menu.gameObject));
@@ -136,13 +149,17 @@ namespace Player
             var clickable = Clickables(root).ToList();
             var buttonTexts = new HashSet<Text>(clickable.Select(LabelText).Where(t => t != null));
             var texts = root.GetComponentsInChildren<Text>()
-                .Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text) && !buttonTexts.Contains(t) && InView(t))
+                .Where(t => t.enabled && !string.IsNullOrWhiteSpace(t.text) && !buttonTexts.Contains(t) && InView(t) && t.GetComponentInParent<GunCollectionElementUI>() == null)
                 .Select(t => t.text.Replace("\n", " ")).ToList();
             foreach (var t in texts) sb.Append("\n  text: ").Append(t);
             foreach (var f in root.GetComponentsInChildren<InputField>())
                 sb.Append("\n  input ").Append(f.name).Append(": ").Append(f.text);
             foreach (var g in root.GetComponentsInChildren<GunGradeUI>().Select(g => g.GetComponent<Image>()).Where(i => i.enabled && i.sprite != null))
                 sb.Append("\n  image ").Append(g.name).Append(": ").Append(g.sprite.name);
+            var cells = root.GetComponentsInChildren<GunCollectionElementUI>().Select(e => (t: SceneKit.Get(e, "_text") as Text, i: SceneKit.Get(e, "_image") as Image))
+                .Where(c => c.t != null && c.t.enabled && c.i.sprite != null && InView(c.t)).ToList();
+            if (cells.Count > 0) // the guns collection's places in view, closed ones in brackets
+                sb.Append("\n  guns: ").Append(string.Join(" ", cells.Select(c => c.i.sprite.name.EndsWith("_open") ? c.t.text : $"({c.t.text})")));
             if (clickable.Count > 0)
                 sb.Append("\n  buttons: ").Append(string.Join(", ", clickable.Select(s =>
                 {

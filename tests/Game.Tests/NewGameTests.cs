@@ -1,20 +1,50 @@
-using System;
-using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
 {
     public class NewGameTests
     {
+        static readonly int[][] Level1Board = { new[] { 1, 2, 3, 0 }, new int[4], new int[4], new[] { 0, 0, 0, 3 } };
+
         [Fact]
-        public void Scratch()
+        public void FirstLevelFromTheMenuRestartsLevelOne()
         {
-            var cmds = File.ReadAllLines("/tmp/jd/scratch.txt");
-            using var s = Session.Saved(new[] { new[] { 1, 2, 3, 0 }, new int[4], new int[4], new[] { 0, 0, 0, 3 } }, d => { d.SetLevelTopGrade(1, 6); if (File.Exists("/tmp/jd/noads")) d.Set(Resource.RemoveAds, 1); d.Set(Resource.OpenLevel, 3); d.SetLevelTopGrade(3, 99); });
-            var sb = new System.Text.StringBuilder();
-            foreach (var c in cmds) sb.AppendLine("> " + c).AppendLine(s.Run(c));
-            File.WriteAllText("/tmp/jd/out.txt", sb.ToString());
-            File.WriteAllText("/tmp/jd/log.txt", s.Log);
+            using var s = Session.Saved(Level1Board, d => d.GameStateData.Scores = 40);
+            var menu = s.Run("click Settings", "click NewGame");
+            Assert.Contains("menu: NewGame", menu);
+            Assert.Contains("hint: BubbleHint", s.Run("click SecondLevel")); // level 2 is locked: its unlock hint
+            var view = s.Run("tap", "click FirstLevel");
+            Assert.Contains("level: 1  score: 0", view);
+            Assert.DoesNotContain("menu: NewGame", view);
+            var board = Session.Board(view);
+            Assert.Equal(4, board.Length);
+            Assert.Equal(2, board.SelectMany(r => r).Count(g => g > 0));
+            Assert.Contains("event Restart: Grade=3, Part=1, Score=40", s.Log);
+        }
+
+        // The popup offers the level's best grade (at most the next-to-last); Yes plays a video unless RemoveAds is owned.
+        [Theory]
+        [InlineData(1, 6, false, 6, 4)]
+        [InlineData(3, 99, true, 14, 5)]
+        public void PopupYesStartsWithOneTileOfTheChosenGrade(int level, int best, bool noAds, int grade, int side)
+        {
+            using var s = Session.Saved(Level1Board, d =>
+            {
+                d.Set(Resource.OpenLevel, 3);
+                d.SetLevelTopGrade(level, best);
+                if (noAds) d.Set(Resource.RemoveAds, 1);
+            });
+            s.Run("click Settings", "click NewGame");
+            if (level == 3) s.Run("click Right");
+            Assert.Contains($"tier {grade}?", s.Run("click FirstLevel"));
+            var view = s.Run("click PopupYes");
+            Assert.Contains($"level: {level}", view);
+            var tiles = Session.Board(view).SelectMany(r => r).Where(g => g > 0).ToArray();
+            Assert.Equal(new[] { grade }, tiles);
+            Assert.Equal(side, Session.Board(view).Length);
+            Assert.Equal(side == 5 ? 0.8f : 1f, UnityEngine.Object.FindObjectOfType<Tile>().transform.parent.localScale.x, 3); // the field scaled
+            Assert.Equal(!noAds, s.Log.Contains("[ads] video rewarded"));
         }
     }
 }

@@ -38,6 +38,8 @@ namespace Game.Tests
             Host?.Dispose();
             EngineHost.Reset();
             MessagesSystem.RemoveAllListeners();
+            typeof(InputWrapper).GetField("Gesture", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(null, null);
             Host = new PlayerHost();
         }
 

@@ -87,12 +87,8 @@ namespace UnityEngine
                         _wait = Wait.EndOfFrame;
                         _frame = EngineHost.InFrame && !EngineHost.PastEndOfFrame ? Time.frameCount : Time.frameCount + 1;
                         return;
-                    case CustomYieldInstruction c:
-                        bool wait;
-                        try { wait = c.keepWaiting; }
-                        catch (Exception e) { Debug.LogException(e); Finish(true); return; }
-                        if (!wait) continue;
-                        _wait = Wait.Custom; return;
+                    case CustomYieldInstruction _:
+                        _wait = Wait.Custom; return;   // keepWaiting is first asked on the next frame, as in Unity
                     case AsyncOperation a:
                         if (a.isDone) continue;
                         _wait = Wait.Async; return;

@@ -19,9 +19,9 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
 
     public int PagesCount => _scrollRect.content.childCount;
 
-    public int CurrentPageNumber => (int) GetCurrentPageIndex() + 1;
+    public int CurrentPageNumber => Mathf.RoundToInt(GetCurrentPageIndex()) + 1;
 
-    public PageGunsCollectionUI CurrentPage => GetIndexedPage((int) GetCurrentPageIndex());
+    public PageGunsCollectionUI CurrentPage => GetIndexedPage(GetCurrentPageIndex());
 
     private ScrollRect _scrollRect;
     private Tweener _scrollTweener;
