@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     /// <summary>Analytics (Kochava, Facebook, Firebase stand-ins' log lines) and the debug panel (GameDebug).</summary>
     public class AnalyticsTests

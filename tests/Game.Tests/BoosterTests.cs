@@ -1,14 +1,11 @@
 using System.Linq;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class BoosterTests
     {
         static readonly int[][] Start = { new[] { 1, 2, 0, 0 }, new[] { 0, 0, 0, 0 }, new[] { 0, 11, 0, 0 }, new[] { 0, 0, 0, 3 } };
-
-        // "Game" names the test namespace here, so the game's Game class is reached by its type name.
-        static dynamic TheGame => UnityEngine.Object.FindObjectOfType(typeof(GameApp).Assembly.GetType("Game"));
 
         static int Tiles(string view) => Session.Board(view).SelectMany(r => r).Count(g => g > 0);
 
@@ -60,19 +57,19 @@ namespace Game.Tests
         {
             var empty = new[] { 0, 0, 0, 0 };
             using var s = Session.Saved(new[] { top, empty, empty, empty }, level: 3);
-            Assert.Equal(clear, TheGame.CheckForClear());
-            Assert.Equal(hammer, TheGame.CheckForHammer());
+            Assert.Equal(clear, Game.Instance.CheckForClear());
+            Assert.Equal(hammer, Game.Instance.CheckForHammer());
         }
 
         [Fact]
         public void UndoNeedsAMoveToUndo()
         {
             using var s = Session.Saved(Start, level: 3);
-            Assert.False(TheGame.CheckForUndo());
+            Assert.False(Game.Instance.CheckForUndo());
             s.Run("swipe left");
-            Assert.True(TheGame.CheckForUndo());
+            Assert.True(Game.Instance.CheckForUndo());
             Assert.Contains("undo 19", s.Run("click Undo"));
-            Assert.False(TheGame.CheckForUndo());
+            Assert.False(Game.Instance.CheckForUndo());
         }
 
         [Fact]

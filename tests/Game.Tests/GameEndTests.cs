@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class GameEndTests
     {

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class PromoCodeTests
     {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class PromptsTests
     {

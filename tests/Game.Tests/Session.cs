@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Game.Tests
+namespace GameTests
 {
     /// <summary>
     /// One start of the game through the player: its own data folder, a fixed seed, the engine reset around it,

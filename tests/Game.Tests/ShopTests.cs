@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class ShopTests
     {
