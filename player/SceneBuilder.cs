@@ -63,8 +63,8 @@ namespace Player
         static Transform BuildBoard(GameObject canvas)
         {
             var settings = GameSettings.Instance;
-            float offset = settings != null ? settings.TilesOffset.x : 20f;
-            float step = settings != null ? settings.TileSize.x + offset : 260f;
+            float offset = settings.TilesOffset.x;
+            float step = settings.TileSize.x + offset;
             float side = step * 4;
             var game = Add<Game>(canvas, "Game", 0, 0, side, side);
             var board = Add<BoardController>(game.gameObject, "Board", 0, 0, side, side);
@@ -287,7 +287,7 @@ namespace Player
             Wire(newGameUi);
             Set(newGameUi, "_spritePlay", Resources.Load<Sprite>("UI/button_play"));
             Set(newGameUi, "_spriteRestart", Resources.Load<Sprite>("UI/button_restart"));
-            var popup = NewSerializable(typeof(NewGameMenuUI.WatchAdsPopup));
+            var popup = new NewGameMenuUI.WatchAdsPopup();
             Set(popup, "_menu", newGameUi);
             Set(popup, "_tileGraphic", tileGraphic);
             Set(popup, "_text", popText);
@@ -464,7 +464,7 @@ namespace Player
         static object ShopItem(GameObject shop, int index)
         {
             var slot = Node(shop, "Slot" + index, -300 + (index - 1) * 200, 0, 190, 600);
-            var item = NewSerializable(typeof(ShopMenuUI.ItemUI));
+            var item = new ShopMenuUI.ItemUI();
             var button = MakeButton(slot, "Item" + index, null, null, 0, 100, 190, 400);
             Set(item, "_button", button);
             Set(item, "_description", MakeText(button.gameObject, "Description", "", 0, 100));
@@ -535,7 +535,7 @@ namespace Player
         {
             var s = hint.gameObject.AddComponent<HintSounds>();
             Set(s, "_openId", SoundId.Popup);
-            Set(s, "_closeId", EnumOr<SoundId>("ButtonClick"));
+            Set(s, "_closeId", SoundId.ButtonClick);
         }
 
         // ---------------------------------------------------------------- share and debug

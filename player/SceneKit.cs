@@ -65,7 +65,7 @@ namespace Player
             var button = go.AddComponent<Button>();
             if (onClick != null) button.onClick.AddListener(() => onClick());
             var sound = go.AddComponent<ButtonSound>();
-            Set(sound, "_soundId", EnumOr<SoundId>("Button", "ButtonClick", "Click"));
+            Set(sound, "_soundId", SoundId.ButtonClick);
             if (label != null) Localized(MakeText(go, "Label"), label);
             return button;
         }
@@ -73,11 +73,7 @@ namespace Player
         /// <summary>A label localized by its key (TextLocalization), starting with the key as its text.</summary>
         public static Text Localized(Text text, string key)
         {
-            var loc = text.gameObject.AddComponent<TextLocalization>();
-            var field = AllFields(loc.GetType()).FirstOrDefault(f => f.FieldType == typeof(string) && f.Name.IndexOf("key", StringComparison.OrdinalIgnoreCase) >= 0)
-                        ?? AllFields(loc.GetType()).FirstOrDefault(f => f.FieldType == typeof(string));
-            field?.SetValue(loc, key);
-            if (field == null) text.text = key;
+            Set(text.gameObject.AddComponent<TextLocalization>(), "_key", key);
             return text;
         }
 
@@ -149,19 +145,6 @@ namespace Player
             if (type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform)) return null;
             var candidates = all.Select(t => t.GetComponent(type)).Where(c => c != null).ToList();
             return candidates.Count == 1 ? candidates[0] : null;
-        }
-
-        public static TEnum EnumOr<TEnum>(params string[] names) where TEnum : struct
-        {
-            foreach (var n in names)
-                if (Enum.TryParse(n, out TEnum v)) return v;
-            return default;
-        }
-
-        /// <summary>A nested [Serializable] class (ItemUI, WatchAdsPopup) made as Unity's serializer would make it.</summary>
-        public static object NewSerializable(Type type)
-        {
-            return Activator.CreateInstance(type, true);
         }
     }
 }
