@@ -9,8 +9,6 @@ namespace Ads
 {
     public static class RewardedVideo
     {
-        public static bool IsReady => true;
-
         public static void Show(Action onOpening, Action onStarted, Action<bool> onClosed)
         {
             Debug.Log("[ads] video opening");

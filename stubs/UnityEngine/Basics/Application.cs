@@ -6,8 +6,8 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -34,7 +34,6 @@ namespace UnityEngine
             return (string)_settings[key] ?? "";
         }
 
-        public static string productName => Setting("productName");
         public static string version => Setting("bundleVersion");
         public static string identifier => Setting("applicationIdentifier");
         public static RuntimePlatform platform => RuntimePlatform.Android;
@@ -111,14 +110,11 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) => Prefs.Remove(key);
-        public static void DeleteAll() => Prefs.RemoveAll();
 
         public static string GetString(string key, string defaultValue = "") =>
             Prefs[key] is JValue v && v.Type == JTokenType.String ? (string)v : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) =>
             Prefs[key] is JValue v && v.Type == JTokenType.Integer ? (int)v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Prefs[key] is JValue v && (v.Type == JTokenType.Float || v.Type == JTokenType.Integer) ? (float)v : defaultValue;
         public static void SetString(string key, string value) => Prefs[key] = value ?? "";
         public static void SetInt(string key, int value) => Prefs[key] = value;
 

@@ -3,28 +3,22 @@ namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        bool _mute;
         static string Name(AudioClip c) => c != null ? c.name : "<none>";
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
         public bool isPlaying { get; private set; }
-        public bool mute
-        {
-            get => _mute;
-            set { if (_mute != value) Debug.Log("[audio] " + (value ? "mute " : "unmute ") + Name(clip)); _mute = value; }
-        }
 
         public void Play()
         {
             isPlaying = true;
-            Debug.Log("[audio] play " + Name(clip) + (loop ? " (loop)" : "") + (_mute ? " (muted)" : ""));
+            Debug.Log("[audio] play " + Name(clip) + (loop ? " (loop)" : ""));
         }
 
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
         public void PlayOneShot(AudioClip oneShot, float volumeScale) =>
-            Debug.Log("[audio] play " + Name(oneShot) + (_mute ? " (muted)" : ""));
+            Debug.Log("[audio] play " + Name(oneShot));
 
         public void Stop()
         {

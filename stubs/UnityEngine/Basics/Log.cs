@@ -11,7 +11,6 @@ namespace UnityEngine
         static string Format(string format, object[] args) => string.Format(CultureInfo.InvariantCulture, format, args);
 
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Write(Format(format, args));
         public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogWarningFormat(string format, params object[] args) => Write("Warning: " + Format(format, args));
@@ -33,11 +32,8 @@ namespace UnityEngine
 
         // Called by EngineHost.Reset/Boot: seeds again from UNITY_RANDOM_SEED (or at random when it is unset).
         public static void Reseed() => _rng = Create();
-        public static void InitState(int seed) => _rng = new System.Random(seed);
 
         // [min, max) as Unity's int Range; min when max <= min.
         public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
-        // [min, max] as Unity's float Range.
-        public static float Range(float min, float max) => min + (float)(_rng.Next(0, int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min);
     }
 }

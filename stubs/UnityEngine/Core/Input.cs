@@ -20,7 +20,7 @@ namespace UnityEngine
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {

@@ -4,7 +4,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name => "Main";
-        public int buildIndex => 0;
     }
 
     public static class SceneManager
@@ -13,6 +12,5 @@ namespace UnityEngine.SceneManagement
 
         // As in Unity, the load happens at the start of the next frame: all but DontDestroyOnLoad objects go, the scene is built again.
         public static void LoadScene(string sceneName) => EngineHost.RequestLoadScene();
-        public static void LoadScene(int sceneBuildIndex) => EngineHost.RequestLoadScene();
     }
 }
