@@ -185,13 +185,11 @@ namespace Player
             return corners[0];
         }
 
-        /// <summary>The Tile object under the game's tile container at that board position.</summary>
+        /// <summary>The tile at that board position, or null.</summary>
         static Tile FindTile(int x, int y)
         {
-            var container = Game.Instance.TilesContainer;
-            return container.GetComponentsInChildren<Tile>()
-                .LastOrDefault(t => t.Coords.x == x && t.Coords.y == y && t.gameObject.activeInHierarchy && (Game.Instance.Board as Board)?.GetTileAt(x, y) == t)
-                ?? container.GetComponentsInChildren<Tile>().LastOrDefault(t => t.Coords.x == x && t.Coords.y == y);
+            var board = (Board)Game.Instance.Board;
+            return x >= 0 && y >= 0 && x < board.Size.x && y < board.Size.y ? board.GetTileAt(x, y) : null;
         }
 
         /// <summary>Clicks the active, interactable Button or Toggle named NAME or labelled NAME: in the open hint, the top menu, then the rest.</summary>
