@@ -26,6 +26,7 @@ namespace GameTests
         // The popup offers the level's best grade (at most the next-to-last); Yes plays a video unless RemoveAds is owned.
         [Theory]
         [InlineData(1, 6, false, 6, 4)]
+        [InlineData(1, 6, true, 6, 4)]
         [InlineData(3, 99, true, 14, 5)]
         public void PopupYesStartsWithOneTileOfTheChosenGrade(int level, int best, bool noAds, int grade, int side)
         {
@@ -45,6 +46,10 @@ namespace GameTests
             Assert.Equal(side, Session.Board(view).Length);
             Assert.Equal(side == 5 ? 0.8f : 1f, UnityEngine.Object.FindObjectOfType<Tile>().transform.parent.localScale.x, 3); // the field scaled
             Assert.Equal(!noAds, s.Log.Contains("[ads] video rewarded"));
+            if (best >= 10) return;   // no game hint past grade 10
+            Assert.Contains("menu: GameHint", view);
+            Assert.DoesNotContain("menu:", s.Run("click Close"));
+            Assert.Matches(@"WindowGameHint: Time=\d", s.Log);
         }
     }
 }

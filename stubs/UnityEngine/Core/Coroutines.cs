@@ -134,12 +134,9 @@ namespace UnityEngine
             if (Done) return;
             Done = true;
             Running.Remove(this);
+            if (!completed) return;   // a stopped coroutine: its waiters never go on, as in Unity
             foreach (var w in _waiters)
-            {
-                if (w.Done || w._on != this) continue;
-                if (completed) w.Advance();
-                else { w._wait = Wait.Frame; w._frame = Time.frameCount; }   // a stopped coroutine: its waiter goes on next frame
-            }
+                if (!w.Done && w._on == this) w.Advance();
         }
 
         internal static void StopAll(MonoBehaviour owner)
