@@ -202,6 +202,7 @@ namespace Player
         static GameObject Menu<T>(GameObject root, string name, out T menu) where T : BaseMenuUI
         {
             menu = Add<T>(root, name, 0, 0, 1000, 1400, active: false);
+            menu.gameObject.AddComponent<Image>().raycastTarget = true;   // the menu's background catches the pointer over its area
             Set(menu, "_animation", MakeAnim(menu.gameObject));
             return menu.gameObject;
         }

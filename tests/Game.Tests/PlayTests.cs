@@ -30,7 +30,8 @@ namespace GameTests
         public void SwipeSlidesMergesScoresAndAddsOneTile()
         {
             using var s = Session.Saved(Start);
-            var view = s.Run("swipe left");
+            Assert.Equal(Start, Session.Board(s.Run("click Shop", "swipe down")));   // the open menu catches the swipe
+            var view = s.Run("click Close", "swipe left");
             AssertOneNewTile(new[] { new[] { 2, 2, 0, 0 }, new[] { 2, 0, 0, 0 }, new int[4], new[] { 3, 0, 0, 0 } }, Session.Board(view));
             Assert.Contains("state: WaitForTurn  level: 1  score: 2  best: 2", view);
             Assert.Matches(@"tiles_move_\d[\s\S]*tiles_merge", s.Log);
