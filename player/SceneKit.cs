@@ -32,7 +32,8 @@ namespace Player
 
         public static T Comp<T>(GameObject go) where T : Component
         {
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
+            var component = go.GetComponent<T>();
+            return component != null ? component : go.AddComponent<T>();
         }
 
         public static Text MakeText(GameObject parent, string name, string text = "", float x = 0, float y = 0)

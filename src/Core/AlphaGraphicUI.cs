@@ -16,6 +16,8 @@ public class AlphaGraphicUI : MonoBehaviour {
     [SerializeField]
     Graphic _graphic;
 
+    Tweener _tween;
+
     public AlphaState State { get; private set; }
 
     public float Alpha { get { return _graphic.color.a; } set { _graphic.color = new Color(_graphic.color.r, _graphic.color.g, _graphic.color.b, Mathf.Clamp01(value)); } }
@@ -36,9 +38,11 @@ public class AlphaGraphicUI : MonoBehaviour {
 
     IEnumerator AlphaCoroutine(float time, float endAlpha)
     {
+        _tween?.Kill();
         var color = _graphic.color;
         color.a = endAlpha;
-        yield return _graphic.DOColor(color, time).WaitForCompletion();
+        _tween = _graphic.DOColor(color, time);
+        yield return _tween.WaitForCompletion();
 
         State = AlphaState.None;
     }

@@ -41,6 +41,12 @@ namespace GameTests
             s.Run("wait 3", "click OK");
             Assert.Equal(1, Count(s.Log, "[facebook] event fb_mobile_tutorial_completion: fb_content_id=GP, Mode=Intro, fb_success=1"));
             Assert.Equal(1, Count(s.Log, "[firebase] event Tutorial: ContentID=GP, Mode=Intro, Success=1"));
+
+            // A reloaded scene holding a kept singleton makes a second copy: only the copy goes.
+            var mark = s.Log.Length;
+            new UnityEngine.GameObject("SoundController").AddComponent<SoundController>();
+            Assert.Contains("already exist", s.Log.Substring(mark));
+            Assert.DoesNotContain("Destroy Singleton", s.Log.Substring(mark));
         }
 
         [Fact]

@@ -14,9 +14,13 @@ namespace GameTests
         [Fact]
         public void GameOverShareWritesAPngOfTheFrameAndSharesIt()
         {
-            using var s = Session.Saved(Rows(2));
-            Assert.Contains("menu: GameOver", s.Run("click GameLose", "swipe left", "click Restart"));
+            using var s = Session.Saved(Rows(2), d => d.GameStateData.Timer = TimeSpan.FromSeconds(100));
+            var over = s.Run("click GameLose", "swipe left", "click Restart");
+            Assert.Contains("menu: GameOver", over);
             s.Run("click Share", "wait 2");
+            var timer = ((UnityEngine.UI.Text)Player.SceneKit.Get(GameResultsShareUI.Instance, "_timer")).text;
+            Assert.Matches(@"^1:[45]\d$", timer);
+            Assert.Contains("text: " + timer + "\n", over);
             var file = Regex.Match(s.Log, @"\[share\] text: 2048 Guns .* \| files: (\S+\.png)").Groups[1].Value;
             var png = File.ReadAllBytes(file);
             var frame = (RectTransform)Player.SceneKit.Get(GameResultsShareUI.Instance, "_frame");
@@ -24,6 +28,14 @@ namespace GameTests
             Assert.Equal((int)frame.sizeDelta.x, BigEndian(png, 16));
             Assert.Equal((int)frame.sizeDelta.y, BigEndian(png, 20));
             Assert.Contains("event Share: Grade=3, Part=1", s.Log);
+
+            // A fade out started during a longer fade in ends clear.
+            var white = (AlphaGraphicUI)Player.SceneKit.Get(ShareScreenController.Instance, "_whiteScreen");
+            white.gameObject.SetActive(true);
+            white.Show(2);
+            white.Hide(0.5f);
+            s.Run("wait 1");
+            Assert.Equal(0f, white.Alpha);
         }
 
         static int BigEndian(byte[] b, int at) => b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3];

@@ -24,7 +24,7 @@ public class GameResultsShareUI : MonoSingleton<GameResultsShareUI>
 
 		_gunGrade.Setup(results.PlayLevel, results.MaxGrade);
 		_totalScore.text = results.TotalScore.ToString();
-		_timer.text = results.PlayTime.TotalMinutes < 99 ? string.Format("{0:0}:{1:00}", results.PlayTime.TotalMinutes, results.PlayTime.Seconds) : "99:00";
+		_timer.text = results.PlayTime.TotalMinutes < 99 ? string.Format("{0:0}:{1:00}", (int)results.PlayTime.TotalMinutes, results.PlayTime.Seconds) : "99:00";
 
 		_camera.gameObject.SetActive(true);
 		_frame.gameObject.SetActive(true);

@@ -15,6 +15,7 @@ public class TutorialUI : BaseMenuUI
     private OneButtonHintUI _hint;
     private bool _gestureCancel;
     private bool _firstTutor;
+    private Coroutine _tutorial;
 
     protected override IEnumerator OnEnter(StackOperation operation, BaseMenuUI fromMenu, params object[] data)
     {
@@ -26,7 +27,7 @@ public class TutorialUI : BaseMenuUI
         
         Debug.Log("START TUTORIAL " + _part);
         
-        StartCoroutine(TutorialCoroutine());
+        _tutorial = StartCoroutine(TutorialCoroutine());
         yield break;
     }
 
@@ -34,7 +35,7 @@ public class TutorialUI : BaseMenuUI
     {
         Debug.Log("END TUTORIAL");
         
-        StopCoroutine(TutorialCoroutine());
+        StopCoroutine(_tutorial);
         MonoSingleton<HintsManagerUI>.Instance.HideAll();
         yield break;
     }

@@ -13,8 +13,6 @@ namespace UnityEngine
     {
         // The active, enabled camera whose GameObject is tagged "MainCamera".
         public static Camera main => Resources.FindObjectsOfTypeAll<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
-        // There is no render pass, so the current camera is the main one.
-        public static Camera current => main;
 
         public RenderTexture targetTexture { get; set; }
         public float orthographicSize { get; set; } = 5f;

@@ -31,6 +31,8 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T: MonoSingleton<T>
     }
 
     protected virtual void OnDestroy() {
+        if (_instance != this)
+            return;
         OnSingletonDestroy();
         _instance = null;
         Debug.LogFormat("Destroy Singleton {0}", this);

@@ -25,6 +25,8 @@ public abstract class ScriptableSingleton<T>: ScriptableObject where T: Scriptab
     }
 
     protected virtual void OnDestroy() {
+        if (_instance != this)
+            return;
         OnSingletonDestroy();
         _instance = null;
         Debug.LogFormat("Destroy Singleton {0}", this);

@@ -141,8 +141,8 @@ public class GameApp : MonoSingleton<GameApp>
         
         var corners = new Vector3[4];
         cutoff.GetWorldCorners (corners);
-        var bl = Camera.current.WorldToScreenPoint(corners[0]);
-        var tr = Camera.current.WorldToScreenPoint(corners[2]);
+        var bl = Camera.main.WorldToScreenPoint(corners[0]);
+        var tr = Camera.main.WorldToScreenPoint(corners[2]);
         var rec = new Rect() { min = bl, max = tr};
         texture.Resize((int)rec.width, (int)rec.height, TextureFormat.ARGB32, false);
         texture.ReadPixels(rec, 0, 0);

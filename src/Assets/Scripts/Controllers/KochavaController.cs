@@ -55,9 +55,26 @@ public class KochavaController : AnalyticsBase
     protected override void OnInit()
     {
         string kochavaAppId = appGUID_UnityEditor;
-        if (appGUID_Android.Length > 0)
+#if UNITY_ANDROID
+        string platformAppId = appGUID_Android;
+#elif UNITY_IOS
+        string platformAppId = appGUID_iOS;
+#elif UNITY_WSA
+        string platformAppId = appGUID_WindowsStoreUWP;
+#elif UNITY_STANDALONE_WIN
+        string platformAppId = appGUID_WindowsPC;
+#elif UNITY_STANDALONE_OSX
+        string platformAppId = appGUID_MacOS;
+#elif UNITY_STANDALONE_LINUX
+        string platformAppId = appGUID_Linux;
+#elif UNITY_WEBGL
+        string platformAppId = appGUID_WebGL;
+#else
+        string platformAppId = "";
+#endif
+        if (platformAppId.Length > 0)
         {
-            kochavaAppId = appGUID_Android;
+            kochavaAppId = platformAppId;
         }
 
         Tracker.Config.SetLogLevel(logLevel);

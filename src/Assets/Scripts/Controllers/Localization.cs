@@ -68,7 +68,7 @@ public static class Localization
             text.font = _font;
         }
 
-        text.text = string.Format(GetString(key), data);
+        text.text = string.Format(GetString(key) ?? "", data);
     }
 
     public static IEnumerable<string> GetKeys()

@@ -22,7 +22,7 @@ public class LanguageElementUI : MonoBehaviour
 
     public void Active(bool active)
     {
-        _toggle.isOn = true;
+        _toggle.isOn = active;
     }
     
     public void Setup(GameLanguage language)
