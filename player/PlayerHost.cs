@@ -104,7 +104,7 @@ namespace Player
                     break;
                 case "click":
                     if (args.Length == 0) return "error: click NAME";
-                    var name = line.Substring(line.IndexOf(' ') + 1).Trim();
+                    var name = line.Substring(cmd.Length).Trim();
                     if (!ClickNamed(name)) return "error: nothing to click named " + name;
                     break;
                 case "type":
@@ -112,7 +112,7 @@ namespace Player
                     var field = Resources.FindObjectsOfTypeAll<InputField>()
                         .FirstOrDefault(f => f.name == args[0] && f.gameObject.activeInHierarchy && f.enabled && f.interactable);
                     if (field == null) return "error: no input field named " + args[0];
-                    field.text = args.Length > 1 ? line.Substring(line.IndexOf(args[0], line.IndexOf(' ')) + args[0].Length).Trim() : "";
+                    field.text = args.Length > 1 ? line.Substring(line.IndexOf(args[0], cmd.Length) + args[0].Length).Trim() : "";
                     break;
                 case "wait":
                     if (args.Length != 1 || !float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) || seconds < 0)

@@ -11,7 +11,7 @@ namespace Player
     {
         public static int Main(string[] args)
         {
-            TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+            using TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
             using (var host = new PlayerHost())
             {
                 string line;

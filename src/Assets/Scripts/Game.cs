@@ -346,6 +346,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
                     Vector2Int? coords = _board.FindTileCoords(_selectedTile);
                     if (coords == null)
                     {
+                        _cancelUpgrade = true;
                         break;
                     }
 
@@ -408,6 +409,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
                 Vector2Int? coords = _board.FindTileCoords(_selectedTile);
                 if (coords == null)
                 {
+                    _cancelHammer = true;
                     break;
                 }
 

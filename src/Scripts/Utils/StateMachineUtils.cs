@@ -233,7 +233,6 @@ public class StateMachine<TStateEnum> where TStateEnum : struct
             return SwitchStateResult.AlreadyInTransition;
 
         _switchGuard = true;
-        OnStateChangeBegin(from, target);
 
         if (_currentState != null)
         {
@@ -249,9 +248,10 @@ public class StateMachine<TStateEnum> where TStateEnum : struct
                 _switchGuard = false;
                 return SwitchStateResult.TransitionIsLocked;
             }
-
-            _currentState.InvokeLeave();
         }
+
+        OnStateChangeBegin(from, target);
+        _currentState?.InvokeLeave();
 
         trans?.Invoke(_currentState.Id);
         _currentState = In(stateId) as State;

@@ -49,6 +49,11 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
+        public void DetachChildren()
+        {
+            foreach (var child in _children.ToArray()) child.SetParent(null);
+        }
+
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
 

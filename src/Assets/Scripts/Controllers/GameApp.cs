@@ -124,6 +124,7 @@ public class GameApp : MonoSingleton<GameApp>
         RenderTexture.active = null;
         camera.targetTexture = null;
         renderTexture.Release();
+        Destroy(renderTexture);
         renderTexture = null;
         
         

@@ -8,8 +8,9 @@ public class LevelUpReward : ResourceReward
 
     public override RewardResult Award()
     {
-        var val = Math.Min(GameApp.Instance.UserData.Get(Type) + Amount, ScriptableSingleton<GameSettings>.Instance.GetLevelsCount());
+        var old = GameApp.Instance.UserData.Get(Type);
+        var val = Math.Min(old + Amount, ScriptableSingleton<GameSettings>.Instance.GetLevelsCount());
         GameApp.Instance.UserData.Set(Type, val);
-        return new ResourceRewardResult(Type, Amount);
+        return new ResourceRewardResult(Type, (int)(val - old));
     }
 }

@@ -139,6 +139,7 @@ public class GunGradesScrollControllerUI : MonoBehaviour, IBeginDragHandler, IEn
 		{
 			Destroy(item.gameObject);
 		}
+		_scrollRect.content.DetachChildren();
 
 		var manager = ScriptableSingleton<GameSettings>.Instance;
 		var topGrade = msg.Game.Board.GetTopGrade();

@@ -55,6 +55,7 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
         {
             Destroy(child.gameObject);
         }
+        _scrollRect.content.DetachChildren();
 
         for (var level = 1; level <= ScriptableSingleton<GameSettings>.Instance.GetLevelsCount(); level++)
         {

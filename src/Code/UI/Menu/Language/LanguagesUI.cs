@@ -37,6 +37,11 @@ public class LanguagesUI : BaseMenuUI
          LocalizationFont f1 = ScriptableSingleton<GameSettings>.Instance.GetFontData( a.Language );
          LocalizationFont f2 = ScriptableSingleton<GameSettings>.Instance.GetFontData( b.Language );
          
+         if ( f1.Order == f2.Order )
+         {
+            return 0;
+         }
+
          if ( f1.Order <= f2.Order )
          {
             return -1;

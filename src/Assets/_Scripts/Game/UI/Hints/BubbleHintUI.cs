@@ -151,6 +151,11 @@ public class BubbleHintUI : HintBaseUI
         Close();
     }
     
+    void OnDisable()
+    {
+        InputWrapper.Gesture -= OnGesture;
+    }
+
     void OnGesture(Gesture gesture)
     {
         Debug.Log(gesture.Type);
