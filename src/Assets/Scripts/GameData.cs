@@ -254,11 +254,11 @@ public class UserData {
     }
 
     public void Set(Resource resource, long value) {
-        long ostValue = _resources.ContainsKey(resource) ? _resources[resource]: 0;
-        if(ostValue == value)
+        long oldValue = _resources.ContainsKey(resource) ? _resources[resource]: 0;
+        if(oldValue == value)
             return;
         _resources[resource] = value;
-        MessagesSystem.Send(this, new ResourceChangedMessage(resource, ostValue, value));
+        MessagesSystem.Send(this, new ResourceChangedMessage(resource, oldValue, value));
     }
 
     private void PropertyChanged(string name) {
