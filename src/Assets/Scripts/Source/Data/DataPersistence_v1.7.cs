@@ -15,7 +15,7 @@ public class SimpleDataProtector : IDataProtector
     public const int Key = 321;
     public string Protect(string input)
     {
-        var processedStr = Process(input, SimpleDataProtector.Key);
+        var processedStr = Process(input, Key);
 
         return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(processedStr));
     }
@@ -27,7 +27,7 @@ public class SimpleDataProtector : IDataProtector
             byte[] base64Bytes = Convert.FromBase64String(input);
             string base64Decoded = System.Text.Encoding.UTF8.GetString(base64Bytes);
 
-            return Process(base64Decoded, SimpleDataProtector.Key);
+            return Process(base64Decoded, Key);
         }
         catch (Exception e)
         {
@@ -39,10 +39,9 @@ public class SimpleDataProtector : IDataProtector
     private string Process(string input, int key)
     {
         var sb = new System.Text.StringBuilder();
-        var inputStr = input;
-        for (var i = 0; i < inputStr.Length; i++)
+        for (var i = 0; i < input.Length; i++)
         {
-            var c = Convert.ToInt32(inputStr[i]);
+            var c = Convert.ToInt32(input[i]);
             c ^= key;
             sb.Append(Char.ConvertFromUtf32(c));
         }
