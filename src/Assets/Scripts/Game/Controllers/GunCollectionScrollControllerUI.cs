@@ -26,7 +26,7 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
     private ScrollRect _scrollRect;
     private Tweener _scrollTweener;
     private bool _stopAfterGrag;
-    private bool _pointerFlag;
+    private bool _pointerDown;
 
     void Awake()
     {
@@ -36,7 +36,7 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
 
     void Update()
     {
-        if (Math.Abs(_scrollRect.velocity.x) < _cancelDragSpeed && _stopAfterGrag && !_pointerFlag)
+        if (Math.Abs(_scrollRect.velocity.x) < _cancelDragSpeed && _stopAfterGrag && !_pointerDown)
         {
             _stopAfterGrag = false;
 
@@ -204,12 +204,12 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
     {
         Debug.Log("OnPointerDown");
         CancelScrollTo();
-        _pointerFlag = true;
+        _pointerDown = true;
     }
 
     void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
     {
         Debug.Log("OnPointerUp");
-        _pointerFlag = false;
+        _pointerDown = false;
     }
 }
