@@ -300,7 +300,7 @@ public class NewGameMenuUI : BaseMenuUI
         var oldTutor = Game.TutorialMode;
         var backIndex = MonoSingleton<BackgroundUI>.Instance.ChangeBackground();
 
-        MessagesSystem.Send(this, new GameRestartUIMessage((MenuType) (FromMenu?.Type ?? MenuType.Main), oldLevel, maxTileNumber,
+        MessagesSystem.Send(this, new GameRestartUIMessage(FromMenu?.Type ?? MenuType.Main, oldLevel, maxTileNumber,
             level, grade, scores, oldTutor, _afterFirstTutor, backIndex));
 
         var boardSize = BoardSize.Size4x4;
