@@ -250,9 +250,9 @@ public class NewGameMenuUI : BaseMenuUI
         _imageFirst.sprite = firstLevelInfo.LevelSprite;
         Localization.LocalizeText(_textFirst, firstLevelInfo.DescriptionKey);
 
-        var needCloseButton = !_needCloseButton;
-        _buttonClose.interactable = !needCloseButton;
-        skin += (needCloseButton) ? "_nox" : "";
+        var noCloseButton = !_needCloseButton;
+        _buttonClose.interactable = !noCloseButton;
+        skin += (noCloseButton) ? "_nox" : "";
 
         var levelUnlocked = MonoSingleton<GameApp>.Instance.UserData.Get(Resource.OpenLevel);
         if (levelUnlocked < firstLevel)
