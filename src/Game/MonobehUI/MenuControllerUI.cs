@@ -81,8 +81,6 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 
 	IEnumerator AppStartCoroutine()
 	{
-		var region = RegionInfo.CurrentRegion;
-
 		if (Kochava.Tracker.GetConsentGrantedOrNotRequired() == false
 			&& Kochava.Tracker.GetConsentShouldPrompt())
 		{
