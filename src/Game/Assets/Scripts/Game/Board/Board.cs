@@ -98,13 +98,13 @@ public class Board : IBoard, IEnumerable<Tile> {
 
     [CanBeNull]
     public Tile GetTopGradeTile() {
-        Tile tt = null;
+        Tile topTile = null;
         foreach (Tile tile in this) {
-            if (tt == null || tile.Grade > tt.Grade)
-                tt = tile;
+            if (topTile == null || tile.Grade > topTile.Grade)
+                topTile = tile;
         }
 
-        return tt;
+        return topTile;
     }
 
     public TurnResult Turn(TurnType turnType) {
