@@ -22,7 +22,7 @@ public class ShopMenuUI : BaseMenuUI
     private bool _hasCooldown;
     private bool _bigCooldown;
     private ShopType _shopType;
-    private readonly ShopType[] _shopСarousel = new ShopType[]
+    private readonly ShopType[] _shopCarousel = new ShopType[]
     {
         ShopType.UndoShop, 
         ShopType.UpgrdeShop, 
@@ -79,9 +79,9 @@ public class ShopMenuUI : BaseMenuUI
             if (data.Length > 0)
             {
                 _shopType = (ShopType)data[0];
-                _carouselIndex = Array.IndexOf(_shopСarousel, _shopType);
+                _carouselIndex = Array.IndexOf(_shopCarousel, _shopType);
             }
-            else _shopType = _shopСarousel[_carouselIndex];
+            else _shopType = _shopCarousel[_carouselIndex];
         } 
         
         SetShopType(_shopType);
@@ -265,20 +265,20 @@ public class ShopMenuUI : BaseMenuUI
     {
         yield return PlayAnimation("Shop_left");
 
-        if (_carouselIndex - 1 < 0) _carouselIndex = _shopСarousel.Length - 1;
+        if (_carouselIndex - 1 < 0) _carouselIndex = _shopCarousel.Length - 1;
         else _carouselIndex--;
 
-        SetShopType(_shopСarousel[_carouselIndex]);
+        SetShopType(_shopCarousel[_carouselIndex]);
     }
 
     private IEnumerator AnimRightCoroutine()
     {
         yield return PlayAnimation("Shop_right");
 
-        if (_carouselIndex + 1 >= _shopСarousel.Length) _carouselIndex = 0;
+        if (_carouselIndex + 1 >= _shopCarousel.Length) _carouselIndex = 0;
         else _carouselIndex++;
 
-        SetShopType(_shopСarousel[_carouselIndex]);
+        SetShopType(_shopCarousel[_carouselIndex]);
     }
 
     [Serializable]
