@@ -265,15 +265,15 @@ public class StateMachine<TStateEnum> where TStateEnum : struct
 
     bool _switchGuard;
 
-    protected virtual void OnStateChangeBegin(TStateEnum arg1, TStateEnum arg2)
+    protected virtual void OnStateChangeBegin(TStateEnum fromState, TStateEnum toState)
     {
         if (StateChangeBegin != null)
-            StateChangeBegin(arg1, arg2);
+            StateChangeBegin(fromState, toState);
     }
-    protected virtual void OnStateChangeEnd(TStateEnum arg1, TStateEnum arg2)
+    protected virtual void OnStateChangeEnd(TStateEnum fromState, TStateEnum toState)
     {
         if (StateChangeEnd != null)
-            StateChangeEnd(arg1, arg2);
+            StateChangeEnd(fromState, toState);
     }
 }
 public class StateMachineException : Exception
