@@ -38,8 +38,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            var copy = Clone(original, parent, t => t.position = position);
-            return copy;
+            return Clone(original, parent, t => t.position = position);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
