@@ -17,7 +17,7 @@ public sealed class ButtonSound : MonoBehaviour
 
         if (_button != null)
         {
-            _button.onClick.AddListener(() => { MonoSingleton<SoundController>.Instance.Play(_soundId); });
+            _button.onClick.AddListener(() => { SoundController.Instance.Play(_soundId); });
         }
     }
 }

@@ -29,55 +29,55 @@ public class GameDebug : MonoBehaviour
         var list = FindObjectOfType<GunGradesScrollControllerUI>();
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 3);
+            list.OpenGrade(Game.Instance.TilesLevel, 3);
         }
         if (Input.GetKeyDown(KeyCode.W))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 4);
+            list.OpenGrade(Game.Instance.TilesLevel, 4);
         }
         if (Input.GetKeyDown(KeyCode.E))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 5);
+            list.OpenGrade(Game.Instance.TilesLevel, 5);
         }
         if (Input.GetKeyDown(KeyCode.R))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 6);
+            list.OpenGrade(Game.Instance.TilesLevel, 6);
         }
         if (Input.GetKeyDown(KeyCode.T))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 7);
+            list.OpenGrade(Game.Instance.TilesLevel, 7);
         }
         if (Input.GetKeyDown(KeyCode.Y))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 8);
+            list.OpenGrade(Game.Instance.TilesLevel, 8);
         }
         if (Input.GetKeyDown(KeyCode.U))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 9);
+            list.OpenGrade(Game.Instance.TilesLevel, 9);
         }
         if (Input.GetKeyDown(KeyCode.I))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 10);
+            list.OpenGrade(Game.Instance.TilesLevel, 10);
         }
         if (Input.GetKeyDown(KeyCode.O))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 11);
+            list.OpenGrade(Game.Instance.TilesLevel, 11);
         }
         if (Input.GetKeyDown(KeyCode.P))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 12);
+            list.OpenGrade(Game.Instance.TilesLevel, 12);
         }
         if (Input.GetKeyDown(KeyCode.A))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 13);
+            list.OpenGrade(Game.Instance.TilesLevel, 13);
         }
         if (Input.GetKeyDown(KeyCode.S))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 14);
+            list.OpenGrade(Game.Instance.TilesLevel, 14);
         }
         if (Input.GetKeyDown(KeyCode.D))
         {
-            list.OpenGrade(MonoSingleton<Game>.Instance.TilesLevel, 15);
+            list.OpenGrade(Game.Instance.TilesLevel, 15);
         }
     }
 
@@ -93,17 +93,17 @@ public class GameDebug : MonoBehaviour
 
     public void GameWin()
     {
-        ((IGameDebug)MonoSingleton<Game>.Instance).GameWin();
+        ((IGameDebug)Game.Instance).GameWin();
     }
 
     public void GameLose()
     {
-        ((IGameDebug)MonoSingleton<Game>.Instance).GameOver();
+        ((IGameDebug)Game.Instance).GameOver();
     }
 
     public void PromoCodeEnter()
     {
-        MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.PromoCodeActivation);
+        MenuManagerUI.Instance.PushMenu(MenuType.PromoCodeActivation);
     }
 
     public void ToggleTimeScale()
@@ -114,7 +114,7 @@ public class GameDebug : MonoBehaviour
 
     public void ClearData()
     {
-        MonoSingleton<GameApp>.Instance.ResetUserData();
+        GameApp.Instance.ResetUserData();
         var scene = SceneManager.GetActiveScene();
         SceneManager.LoadScene(scene.name);
     }

@@ -30,10 +30,10 @@ public class HintSounds : MonoBehaviour
         switch (msg.Event)
         {
             case HintApperanceMessage.EventType.Show:
-                MonoSingleton<SoundController>.Instance.Play(_openId);
+                SoundController.Instance.Play(_openId);
                 break;
             case HintApperanceMessage.EventType.Close:
-                MonoSingleton<SoundController>.Instance.Play(_closeId);
+                SoundController.Instance.Play(_closeId);
                 break;
             default: 
                 throw new ArgumentOutOfRangeException();

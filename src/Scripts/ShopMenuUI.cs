@@ -34,16 +34,16 @@ public class ShopMenuUI : BaseMenuUI
     {
         if(!CheckShopAvailable()) return;
 
-        if (shopType != null) MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Shop, shopType);
-        else MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Shop);
+        if (shopType != null) MenuManagerUI.Instance.PushMenu(MenuType.Shop, shopType);
+        else MenuManagerUI.Instance.PushMenu(MenuType.Shop);
     }
 
     public static void Change(ShopType? shopType = null)
     {
         if(!CheckShopAvailable()) return;
 
-        if (shopType != null) MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Shop, shopType);
-        else MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Shop);
+        if (shopType != null) MenuManagerUI.Instance.PushMenu(MenuType.Shop, shopType);
+        else MenuManagerUI.Instance.PushMenu(MenuType.Shop);
     }
 
     private static bool CheckShopAvailable()
@@ -98,7 +98,7 @@ public class ShopMenuUI : BaseMenuUI
 
     private void SetShopType(ShopType type)
     {
-        _shopTypeData = ScriptableSingleton<GameSettings>.Instance.ShopData.GetShop(type);
+        _shopTypeData = GameSettings.Instance.ShopData.GetShop(type);
 
         var purchasedItems = GetNonConsumablePurchased();
         
@@ -165,7 +165,7 @@ public class ShopMenuUI : BaseMenuUI
             if (product.definition.type == ProductType.NonConsumable)
             {
                 if (itemData.Reward.DecompositeRewards<ResourceReward>(r =>
-                        MonoSingleton<GameApp>.Instance.UserData.Get(r.Type) > 0).Any())
+                        GameApp.Instance.UserData.Get(r.Type) > 0).Any())
                 {
                     result.Add(itemData.Id);
                 }
@@ -258,7 +258,7 @@ public class ShopMenuUI : BaseMenuUI
         yield return PlayAnimation("Shop_restore");
 
         MonoSingleton<GameApp>.Instance.Purchases.RestorePurchases();
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        MenuManagerUI.Instance.PopMenu();
     }
 
     private IEnumerator AnimLeftCoroutine()
@@ -358,7 +358,7 @@ public class ShopMenuUI : BaseMenuUI
         
         private void OnSkipTimePressed()
         {
-            MonoSingleton<GameApp>.Instance.Ads.ShowVideo(_data.SkipTimeReward);
+            GameApp.Instance.Ads.ShowVideo(_data.SkipTimeReward);
         }
 
         public IEnumerator Action()
@@ -373,7 +373,7 @@ public class ShopMenuUI : BaseMenuUI
                     }
                     else if(msg.Event == PurchasesEventMessage.EventType.FailedBuy)
                     {
-                        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+                        MenuManagerUI.Instance.PopMenu();
                         return true;
                     }
 

@@ -43,7 +43,7 @@ public class TermsUI : BaseMenuUI
     {
         yield return PlayAnimation("Terms_link");
         
-        MonoSingleton<GameApp>.Instance.OpenTermsLink();
+        GameApp.Instance.OpenTermsLink();
     }
 
     private IEnumerator AnimYesButtonCoroutine()
@@ -54,6 +54,6 @@ public class TermsUI : BaseMenuUI
         
         Kochava.Tracker.SetConsentGranted(true);
         
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        MenuManagerUI.Instance.PopMenu();
     }
 }

@@ -21,7 +21,7 @@ public class TutorialUI : BaseMenuUI
     {
         if (operation != StackOperation.Pop)
         {
-            _firstTutor = MonoSingleton<GameApp>.Instance.UserData.Get(Resource.TutorPassed) <= 0;
+            _firstTutor = GameApp.Instance.UserData.Get(Resource.TutorPassed) <= 0;
             _part = TutorialPartType.GamePlay;
         }
         
@@ -36,7 +36,7 @@ public class TutorialUI : BaseMenuUI
         Debug.Log("END TUTORIAL");
         
         StopCoroutine(_tutorial);
-        MonoSingleton<HintsManagerUI>.Instance.HideAll();
+        HintsManagerUI.Instance.HideAll();
         yield break;
     }
 
@@ -52,7 +52,7 @@ public class TutorialUI : BaseMenuUI
         var startParams = new GameStartParams(snapshot, 2, true);
         const float turnDelay = 1;
         
-        _hint = MonoSingleton<HintsManagerUI>.Instance.GetHint<OneButtonHintUI>();
+        _hint = HintsManagerUI.Instance.GetHint<OneButtonHintUI>();
         _gestureCancel = false;
         InputWrapper.Gesture += OnGesture;
         
@@ -132,7 +132,7 @@ public class TutorialUI : BaseMenuUI
         
         if(BubbleHintUI.IsCancel == false)
         {
-            MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.PromoCodeActivation);
+            MenuManagerUI.Instance.PushMenu(MenuType.PromoCodeActivation);
             yield return new WaitWhileAnyMenuOpen();
         }     
     }
@@ -141,7 +141,7 @@ public class TutorialUI : BaseMenuUI
     {
         yield return null;
         
-        while (MonoSingleton<MenuManagerUI>.Instance.StackCount > 1)
+        while (MenuManagerUI.Instance.StackCount > 1)
             yield return null;
         
         while (_part != TutorialPartType.End)
@@ -176,7 +176,7 @@ public class TutorialUI : BaseMenuUI
                     
                     yield return BoosterHammerPart();
                     yield return new WaitForSeconds(0.5f);
-                    MonoSingleton<GameApp>.Instance.UserData.Set(Resource.TutorPassed, 1);
+                    GameApp.Instance.UserData.Set(Resource.TutorPassed, 1);
                     _part = TutorialPartType.AskPromo;
                     break;
                 

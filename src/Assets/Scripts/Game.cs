@@ -35,8 +35,8 @@ public class Game : MonoSingleton<Game>, IGameDebug
     public IBoard Board => _board;
     public int MaxScores
     {
-        get => (int) MonoSingleton<GameApp>.Instance.UserData.Get(Resource.TopScore);
-        private set => MonoSingleton<GameApp>.Instance.UserData.Set(Resource.TopScore, value);
+        get => (int) GameApp.Instance.UserData.Get(Resource.TopScore);
+        private set => GameApp.Instance.UserData.Set(Resource.TopScore, value);
     }
     public int Scores { get; private set; }
     public int Turns { get; private set; }
@@ -47,8 +47,8 @@ public class Game : MonoSingleton<Game>, IGameDebug
     public bool CanClear => State == GameState.WaitForTurn && CheckForClear();
     public bool CanUpgrade => State == GameState.WaitForTurn && CheckForUpgrade();
     public bool CanHammer => State == GameState.WaitForTurn && CheckForHammer();
-    public int TilesLevel { get => StateData.TilesLevel; private set => StateData.TilesLevel = Mathf.Min(value, ScriptableSingleton<GameSettings>.Instance.GetLevelsCount()); }
-    private GameStateData StateData => MonoSingleton<GameApp>.Instance.UserData.GameStateData;
+    public int TilesLevel { get => StateData.TilesLevel; private set => StateData.TilesLevel = Mathf.Min(value, GameSettings.Instance.GetLevelsCount()); }
+    private GameStateData StateData => GameApp.Instance.UserData.GameStateData;
 
     protected override void OnSingletonInit()
     {
@@ -305,7 +305,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
                 _board.SetTileAt(x, y, null);
                 tile.UpgradeAnimation();
                 tile.DestroyAfterAnimation();
-                MonoSingleton<EffectsController>.Instance.CreateExplosion(tile.transform.position, _tilesContainer);
+                EffectsController.Instance.CreateExplosion(tile.transform.position, _tilesContainer);
             }
             return true;
         });
@@ -362,7 +362,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
                 else
                 {
                     _selectedTile.LockTry();
-                    MonoSingleton<GameApp>.Instance.Sounds.Play(SoundId.TileWithChain);
+                    GameApp.Instance.Sounds.Play(SoundId.TileWithChain);
                     MessagesSystem.Send(this, new BoosterUpgradeTryMessage(this, _selectedTile, false));
                     _selectedTile = null;
                 }
@@ -376,7 +376,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
             unlocked |= tile.Unlock();
         }
         if (unlocked) {
-            MonoSingleton<GameApp>.Instance.Sounds.Play(SoundId.TilesUnlock);
+            GameApp.Instance.Sounds.Play(SoundId.TilesUnlock);
         }
 
         _resultUpgrade?.Invoke(!_cancelUpgrade);
@@ -415,7 +415,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
 
                 _selectedTile.UpgradeAnimation();
                 _selectedTile.DestroyAfterAnimation();
-                MonoSingleton<EffectsController>.Instance.CreateExplosion(_selectedTile.transform.position, _tilesContainer);
+                EffectsController.Instance.CreateExplosion(_selectedTile.transform.position, _tilesContainer);
                 _board.SetTileAt(coords.Value.x, coords.Value.y, null);
                 break;
             }
@@ -439,7 +439,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
         {
             merged.Tile.SetOrderMax();
         }
-        MonoSingleton<GameApp>.Instance.Sounds.Play(Random.Range(0, 2) == 0 ? SoundId.TilesMove1 : SoundId.TilesMove2);
+        GameApp.Instance.Sounds.Play(Random.Range(0, 2) == 0 ? SoundId.TilesMove1 : SoundId.TilesMove2);
 
         yield return new WaitWhile(() => _turnResult.Moved.Any(info => info.Value.Tile.IsMoving));
 
@@ -471,7 +471,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
             yield break;
         }
 
-        if (grade == ScriptableSingleton<GameSettings>.Instance.GetTileMaxGrade(TilesLevel) || _gameWinDebug) //достигли многоточия
+        if (grade == GameSettings.Instance.GetTileMaxGrade(TilesLevel) || _gameWinDebug) //достигли многоточия
         {
             _resultState = GameResults.State.Win;
             SwitchState(GameState.End);
@@ -520,12 +520,12 @@ public class Game : MonoSingleton<Game>, IGameDebug
         int unlockedLevel = -1;
         if (_resultState == GameResults.State.Win)
         {
-            long openLevel = MonoSingleton<GameApp>.Instance.UserData.Get(Resource.OpenLevel);
+            long openLevel = GameApp.Instance.UserData.Get(Resource.OpenLevel);
             if (openLevel == TilesLevel)
             {
-                ScriptableSingleton<GameSettings>.Instance.GameCompleteReward.Award();
+                GameSettings.Instance.GameCompleteReward.Award();
             }
-            long newOpen = MonoSingleton<GameApp>.Instance.UserData.Get(Resource.OpenLevel);
+            long newOpen = GameApp.Instance.UserData.Get(Resource.OpenLevel);
             if (newOpen > openLevel)
             {
                 unlockedLevel = (int)newOpen;
@@ -555,7 +555,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
             bool newTopGrade = false;
             if (!TutorialMode)
             {
-                newTopGrade = MonoSingleton<GameApp>.Instance.UserData.SetLevelTopGrade(TilesLevel, grade);
+                newTopGrade = GameApp.Instance.UserData.SetLevelTopGrade(TilesLevel, grade);
             }
 
             MessagesSystem.Send(this, new TopGradeMessage(this, TilesLevel, grade, newTopGrade));
@@ -607,7 +607,7 @@ public class Game : MonoSingleton<Game>, IGameDebug
 
     private Tile CreateTile(int x, int y, int grade)
     {
-        var tile = Instantiate(ScriptableSingleton<GameSettings>.Instance.TilePrefab);
+        var tile = Instantiate(GameSettings.Instance.TilePrefab);
         tile.transform.SetParent(_tilesContainer);
         tile.transform.localScale = Vector3.one;
         tile.SetCoords(x, y);

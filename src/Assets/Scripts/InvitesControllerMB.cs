@@ -44,7 +44,7 @@ public class InvitesControllerMB : MonoSingleton<InvitesControllerMB> {
                         error = InviteError.RequestError;
                     } else {
                         if (success) {
-                            reward = ScriptableSingleton<GameSettings>.Instance.InvitedReward.Award();
+                            reward = GameSettings.Instance.InvitedReward.Award();
                             MessagesSystem.Send(this, new InviteEventMessage(InviteEventMessage.EventType.Activated));
                         } else {
                             error = InviteError.InvalidCode;
@@ -122,7 +122,7 @@ public class InvitesControllerMB : MonoSingleton<InvitesControllerMB> {
         if (processReward != null)
             while (userData.InviterCounter < inviteCode.Count) {
                 int prevCounter = userData.InviterCounter;
-                RewardBase reward = ScriptableSingleton<GameSettings>.Instance.InviterReward;
+                RewardBase reward = GameSettings.Instance.InviterReward;
                 IEnumerator iterator = processReward(reward);
                 if (iterator == null)
                     yield break;

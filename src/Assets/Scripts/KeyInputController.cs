@@ -4,7 +4,7 @@ public class KeyInputController : MonoBehaviour
 {
     void Update()
     {
-        Game game = MonoSingleton<Game>.Instance;
+        Game game = Game.Instance;
 
         if(Input.GetKeyDown(KeyCode.RightArrow)) {
             game.Turn(TurnType.Right);

@@ -84,14 +84,14 @@ public class Tile : MonoBehaviour
 
     public void SetLevel(int level)
     {
-        int levelsCount = ScriptableSingleton<GameSettings>.Instance.GetLevelsCount();
+        int levelsCount = GameSettings.Instance.GetLevelsCount();
         _level = Mathf.Min(level, levelsCount);
         SetGrade(_grade);
     }
 
     public TileGradeInfo SetGrade(int grade)
     {
-        int maxGrade = ScriptableSingleton<GameSettings>.Instance.GetTileMaxGrade(_level);
+        int maxGrade = GameSettings.Instance.GetTileMaxGrade(_level);
         _grade = Mathf.Min(grade, maxGrade);
 
         TileGradeInfo info = UpdateSkin();
@@ -105,7 +105,7 @@ public class Tile : MonoBehaviour
         if (info.MergeSounds.Length > 0)
         {
             SoundId soundID = info.MergeSounds[Random.Range(0, info.MergeSounds.Length)];
-            MonoSingleton<GameApp>.Instance.Sounds.Play(soundID);
+            GameApp.Instance.Sounds.Play(soundID);
         }
     }
 
@@ -163,9 +163,9 @@ public class Tile : MonoBehaviour
 
     TileGradeInfo UpdateSkin()
     {
-        TileGradeInfo info = ScriptableSingleton<GameSettings>.Instance.GetTileGradeInfo(_level, _grade);
+        TileGradeInfo info = GameSettings.Instance.GetTileGradeInfo(_level, _grade);
         string skinName = info.SkinName;
-        if (MonoSingleton<GameApp>.Instance.UserData.GradesStyle == GradeStyleType.Power)
+        if (GameApp.Instance.UserData.GradesStyle == GradeStyleType.Power)
         {
             skinName = "v2" + skinName;
         }
@@ -175,8 +175,8 @@ public class Tile : MonoBehaviour
 
     private Vector2 GetLocal(int x, int y)
     {
-        return new Vector2(x, -y) * (ScriptableSingleton<GameSettings>.Instance.TileSize +
-               ScriptableSingleton<GameSettings>.Instance.TilesOffset) + ScriptableSingleton<GameSettings>.Instance.TileSize * new Vector2(0.5f, -0.5f);
+        return new Vector2(x, -y) * (GameSettings.Instance.TileSize +
+               GameSettings.Instance.TilesOffset) + GameSettings.Instance.TileSize * new Vector2(0.5f, -0.5f);
 
     }
 

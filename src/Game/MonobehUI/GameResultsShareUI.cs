@@ -32,7 +32,7 @@ public class GameResultsShareUI : MonoSingleton<GameResultsShareUI>
 		
 		var width = (int)scaler.referenceResolution.x;
 		var height = (int)scaler.referenceResolution.y;
-		var image = MonoSingleton<GameApp>.Instance.TakeRectScreen(_camera, _frame, width, height);
+		var image = GameApp.Instance.TakeRectScreen(_camera, _frame, width, height);
 
 		_container.SetActive(false);
 		_frame.gameObject.SetActive(false);
@@ -40,7 +40,7 @@ public class GameResultsShareUI : MonoSingleton<GameResultsShareUI>
 
 		var text = "2048 Guns is awesome! https://www.guns-studio.example/guns/";
 
-		yield return MonoSingleton<ShareScreenController>.Instance.Share(text, image, _frame);
+		yield return ShareScreenController.Instance.Share(text, image, _frame);
 		
 		MessagesSystem.Send(this, new ShareResultsMessage(fromMenu, results.PlayLevel, results.MaxGrade));
 	}

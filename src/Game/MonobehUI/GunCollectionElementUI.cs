@@ -14,10 +14,10 @@ public class GunCollectionElementUI : MonoBehaviour
 
 	public void Init(int level, int grade, bool open)
 	{
-		TileGradeInfo info = ScriptableSingleton<GameSettings>.Instance.GetTileGradeInfo(level, grade);
+		TileGradeInfo info = GameSettings.Instance.GetTileGradeInfo(level, grade);
 		_image.sprite = open ? info.SpriteCollectionOpen : info.SpriteCollectionClose;
 		_image.SetNativeSize();
-		_text.text = MonoSingleton<GameApp>.Instance.UserData.GradesStyle == GradeStyleType.Power ? Mathf.Pow(2, grade).ToString() : grade.ToString();
+		_text.text = GameApp.Instance.UserData.GradesStyle == GradeStyleType.Power ? Mathf.Pow(2, grade).ToString() : grade.ToString();
 		_text.enabled = true;
 		_image.enabled = true;
 	}

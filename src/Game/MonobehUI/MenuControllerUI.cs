@@ -15,15 +15,15 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 
 	public void OpenSettings()
 	{
-		if (MonoSingleton<Game>.Instance.TutorialMode)
+		if (Game.Instance.TutorialMode)
 			return;
 		
-		MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Settings);
+		MenuManagerUI.Instance.PushMenu(MenuType.Settings);
 	}
 
 	public void OpenShop()
 	{
-		if (MonoSingleton<Game>.Instance.TutorialMode)
+		if (Game.Instance.TutorialMode)
 			return;
 
 		ShopMenuUI.Push();
@@ -31,7 +31,7 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 
 	public void OpenPromocodeInvite()
 	{
-		if (MonoSingleton<Game>.Instance.TutorialMode)
+		if (Game.Instance.TutorialMode)
 			return;
 		
 		if (_inviteCoroutine == null)
@@ -65,18 +65,18 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 
 	IEnumerator PromocodeInviteCoroutine()
 	{
-		yield return MonoSingleton<InvitesControllerMB>.Instance.CheckInviteReward(
+		yield return InvitesControllerMB.Instance.CheckInviteReward(
 			WaitPromoCodeReward,
 			(error) => {}
 		);
-		MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.PromoCodeInvite);
+		MenuManagerUI.Instance.ChangeMenu(MenuType.PromoCodeInvite);
 		_inviteCoroutine = null;
 	}
 
 	IEnumerator WaitPromoCodeReward(RewardBase reward)
 	{
 		yield return PromoCodeRewardUI.Change(reward);
-		yield return new WaitWhile(() => MonoSingleton<MenuManagerUI>.Instance.InStack(MenuType.PromoCodeReward));
+		yield return new WaitWhile(() => MenuManagerUI.Instance.InStack(MenuType.PromoCodeReward));
 	}
 
 	IEnumerator AppStartCoroutine()
@@ -85,18 +85,18 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 			&& Kochava.Tracker.GetConsentShouldPrompt())
 		{
 			Kochava.Tracker.SetConsentPrompted();
-			MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Terms);
+			MenuManagerUI.Instance.PushMenu(MenuType.Terms);
 		}
 
 		yield return new WaitWhileAnyMenuOpen();
 		
-		if (MonoSingleton<GameApp>.Instance.UserData.Get(Resource.TutorPassed) <= 0)
+		if (GameApp.Instance.UserData.Get(Resource.TutorPassed) <= 0)
 		{
-			MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Tutorial);
+			MenuManagerUI.Instance.PushMenu(MenuType.Tutorial);
 		}
 		else
 		{
-			yield return MonoSingleton<InvitesControllerMB>.Instance.CheckInviteReward(WaitPromoCodeReward,
+			yield return InvitesControllerMB.Instance.CheckInviteReward(WaitPromoCodeReward,
 				(error) => {}
 			);
 		}
@@ -110,10 +110,10 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WindowsPlayer)
 			{
 				if (Input.GetKeyDown(KeyCode.Escape) 
-					&& !MonoSingleton<MenuManagerUI>.Instance.InStack(MenuType.Quit) 
-					&& !MonoSingleton<HintsManagerUI>.Instance.IsModalOpen())
+					&& !MenuManagerUI.Instance.InStack(MenuType.Quit) 
+					&& !HintsManagerUI.Instance.IsModalOpen())
 				{
-					MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Quit);
+					MenuManagerUI.Instance.PushMenu(MenuType.Quit);
 				}
 			}
 #endif
@@ -126,7 +126,7 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 		if (msg.Game.TutorialMode)
 			return;
 		
-		var manager = ScriptableSingleton<GameSettings>.Instance;
+		var manager = GameSettings.Instance;
 		if (msg.TopGrade < 3 || msg.TopGrade == manager.GetTileMaxGrade(msg.Level))
 			return;
 
@@ -139,21 +139,21 @@ public class MenuControllerUI : MonoSingleton<MenuControllerUI>, IDeadlockResolv
 
 	void OnGameEnd(object sender, GameEndMessage msg)
 	{	
-		MonoSingleton<MenuManagerUI>.Instance.PopAll();
+		MenuManagerUI.Instance.PopAll();
 		if (msg.Result.Result == GameResults.State.Win)
 		{
-			MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.GameComplete, msg.Result);
+			MenuManagerUI.Instance.ChangeMenu(MenuType.GameComplete, msg.Result);
 		}
 		else
 		{
-			MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.GameOver, msg.Result);
+			MenuManagerUI.Instance.ChangeMenu(MenuType.GameOver, msg.Result);
 		}
 	}
 
 	void OnGameStart(object sender, GameStartMessage msg)
 	{
 		if (!msg.Game.TutorialMode)
-			MonoSingleton<MenuManagerUI>.Instance.PopAll();
+			MenuManagerUI.Instance.PopAll();
 	}
 
 	void OnBoosterUpgradeTryMessage(object sender, BoosterUpgradeTryMessage msg)

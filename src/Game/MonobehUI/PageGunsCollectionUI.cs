@@ -19,6 +19,6 @@ public class PageGunsCollectionUI : MonoBehaviour
 	public void Init(int level)
 	{
 		_level = level;
-		_levelInfo = ScriptableSingleton<GameSettings>.Instance.GetLevelInfo(level);
+		_levelInfo = GameSettings.Instance.GetLevelInfo(level);
 	}
 }

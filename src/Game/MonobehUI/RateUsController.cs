@@ -16,26 +16,26 @@ public class RateUsController : MonoBehaviour
 
 	void OnStackMenuChanged(object sender, MenuStackChanged msg)
 	{
-		var userData = MonoSingleton<GameApp>.Instance.UserData;
+		var userData = GameApp.Instance.UserData;
 		if (userData.RateUsDisabled)
 			return;
 		
 		if (msg.Operation != StackOperation.Pop || msg.FromMenu == null)
 			return;
 
-		if (MonoSingleton<MenuManagerUI>.Instance.StackCount != 0)
+		if (MenuManagerUI.Instance.StackCount != 0)
 			return;
 
 		if (msg.FromMenu.Type != MenuType.Game && msg.FromMenu.Type != MenuType.Shop)
 			return;
 
-		var shownLasted = MonoSingleton<GameApp>.Instance.UserData.RateUsShown;
+		var shownLasted = GameApp.Instance.UserData.RateUsShown;
 		if (DateTime.Now - shownLasted < TimeSpan.FromHours(24.0))
 			return;
 
 		if (userData.GetLevelTopGrade(1) < 7)
 			return;
 
-		MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Rate);
+		MenuManagerUI.Instance.PushMenu(MenuType.Rate);
 	}
 }

@@ -23,12 +23,12 @@ public class UpgradeBoosterTutorialController : MonoBehaviour
 
 	bool IsTutroPassed()
 	{
-		return MonoSingleton<GameApp>.Instance.UserData.Get(Resource.TutorUpgradePassed) > 0;
+		return GameApp.Instance.UserData.Get(Resource.TutorUpgradePassed) > 0;
 	}
 
 	void SetTutorPassed()
 	{
-		MonoSingleton<GameApp>.Instance.UserData.Set(Resource.TutorUpgradePassed, 1);
+		GameApp.Instance.UserData.Set(Resource.TutorUpgradePassed, 1);
 	}
 
 	void OnBoosterUsedMessage(object sender, BoosterUsedMessage msg)

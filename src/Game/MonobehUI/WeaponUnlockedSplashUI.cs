@@ -10,7 +10,7 @@ public class WeaponUnlockedSplashUI : MonoBehaviour
 	public void Show(int level, int grade)
 	{
 		gameObject.SetActive(true);
-		_gunImage.sprite = ScriptableSingleton<GameSettings>.Instance.GetTileGradeInfo(level, grade).Sprite;
+		_gunImage.sprite = GameSettings.Instance.GetTileGradeInfo(level, grade).Sprite;
 		StopAllCoroutines();
 		StartCoroutine(ShowCoroutine());
 	}

@@ -40,7 +40,7 @@ public class GameApp : MonoSingleton<GameApp>
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.targetFrameRate = 60;
         _userDataSerializer = new UserDataJsonPrefsSerializer(new SimpleDataProtector());
-        _sounds = MonoSingleton<SoundController>.Instance;
+        _sounds = SoundController.Instance;
         MessagesSystem.AddListener<ResourceChangedMessage>(OnResourceChanged);
         MessagesSystem.AddListener<LanguageChangedMessage>(OnLanguageChanged);
         MessagesSystem.AddListener<PurchasesEventMessage>(OnPurchasesEventMessage);

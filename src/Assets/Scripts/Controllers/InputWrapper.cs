@@ -76,7 +76,7 @@ public static class InputWrapper
     [RuntimeInitializeOnLoadMethod]
     private static void OnRuntimeLoad()
     {
-        MonoSingleton<Dispatcher>.Instance.StartTick(Tick);
+        Dispatcher.Instance.StartTick(Tick);
     }
 
     private static void Tick()

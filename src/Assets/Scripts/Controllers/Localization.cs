@@ -30,7 +30,7 @@ public static class Localization
             if (_language != value)
             {
                 _language = value;
-                _font = ScriptableSingleton<GameSettings>.Instance.GetFontData(_language).Font;
+                _font = GameSettings.Instance.GetFontData(_language).Font;
                 MessagesSystem.Send(default(object), new LanguageChangedMessage(value));
             }
         }
@@ -39,7 +39,7 @@ public static class Localization
     static Localization()
     {
         _language = GameLanguage.English;
-        _font = ScriptableSingleton<GameSettings>.Instance.GetFontData(_language).Font;
+        _font = GameSettings.Instance.GetFontData(_language).Font;
         LoadData();
     }
 

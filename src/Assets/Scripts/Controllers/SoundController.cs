@@ -26,9 +26,9 @@ public class SoundController : MonoSingleton<SoundController>, ISoundController
 
     public void Play(SoundId id)
     {
-        if (!MonoSingleton<GameApp>.Instance.UserData.SoundsEnabled)
+        if (!GameApp.Instance.UserData.SoundsEnabled)
             return;
-        _soundSource.PlayOneShot(ScriptableSingleton<GameSettings>.Instance.GetSoundData(id).Clip);
+        _soundSource.PlayOneShot(GameSettings.Instance.GetSoundData(id).Clip);
     }
 
     private void OnUserDataPropertyChanged(object sender, UserDataPropertyChanged msg)
@@ -39,12 +39,12 @@ public class SoundController : MonoSingleton<SoundController>, ISoundController
 
     private void UpdateMusic()
     {
-        if (!MonoSingleton<GameApp>.Instance.UserData.MusicEnabled)
+        if (!GameApp.Instance.UserData.MusicEnabled)
         {
             _musicSource.Stop();
             return;
         }
-        MusicData music = ScriptableSingleton<GameSettings>.Instance.GetMusicData(MusicId.Main);
+        MusicData music = GameSettings.Instance.GetMusicData(MusicId.Main);
         _musicSource.clip = music.Clip;
         _musicSource.volume = music.Volume;
         _musicSource.Play();

@@ -9,7 +9,7 @@ public class LevelUpReward : ResourceReward
     public override RewardResult Award()
     {
         var old = GameApp.Instance.UserData.Get(Type);
-        var val = Math.Min(old + Amount, ScriptableSingleton<GameSettings>.Instance.GetLevelsCount());
+        var val = Math.Min(old + Amount, GameSettings.Instance.GetLevelsCount());
         GameApp.Instance.UserData.Set(Type, val);
         return new ResourceRewardResult(Type, (int)(val - old));
     }

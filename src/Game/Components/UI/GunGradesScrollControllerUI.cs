@@ -105,7 +105,7 @@ public class GunGradesScrollControllerUI : MonoBehaviour, IBeginDragHandler, IEn
 
 	IEnumerator OpenGradeCoroutine(int level, int grade)
 	{	
-		var manager = ScriptableSingleton<GameSettings>.Instance;
+		var manager = GameSettings.Instance;
 		var info = manager.GetTileGradeInfo(level, grade);
 
 		var element = GetGradeElement(grade);
@@ -141,7 +141,7 @@ public class GunGradesScrollControllerUI : MonoBehaviour, IBeginDragHandler, IEn
 		}
 		_scrollRect.content.DetachChildren();
 
-		var manager = ScriptableSingleton<GameSettings>.Instance;
+		var manager = GameSettings.Instance;
 		var topGrade = msg.Game.Board.GetTopGrade();
 		var level = msg.Game.TilesLevel;
 		var maxGrade = manager.GetTileMaxGrade(level);
@@ -253,6 +253,6 @@ public class GunGradesScrollControllerUI : MonoBehaviour, IBeginDragHandler, IEn
 
 	void OnBecomeVisible(GunGradeElementUI element)
 	{
-		MonoSingleton<SoundController>.Instance.Play(SoundId.GradesScroll);
+		SoundController.Instance.Play(SoundId.GradesScroll);
 	}
 }

@@ -21,12 +21,12 @@ public class ActivateNotificationsController : MonoBehaviour
 
     private void OnMenuStackChanged(object sender, MenuStackChanged msg)
     {
-        if (MonoSingleton<GameApp>.Instance.UserData.NotificationsActive)
+        if (GameApp.Instance.UserData.NotificationsActive)
         {
             return;
         }
 
-        if (MonoSingleton<GameApp>.Instance.UserData.AllowNotificationsShown + TimeSpan.FromDays(3) > DateTime.Now)
+        if (GameApp.Instance.UserData.AllowNotificationsShown + TimeSpan.FromDays(3) > DateTime.Now)
         {
             return;
         }
@@ -43,7 +43,7 @@ public class ActivateNotificationsController : MonoBehaviour
 
         if (_cooldowns.Any(c => c.IsCharging))
         {
-            MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Notifications);
+            MenuManagerUI.Instance.PushMenu(MenuType.Notifications);
         }
 
         _scenario = null;

@@ -20,7 +20,7 @@ public class BoardController : MonoBehaviour
     {
         var size = msg.StartParams.Size;
 
-        var boardInfo = ScriptableSingleton<GameSettings>.Instance.FindBoardInfo(size);
+        var boardInfo = GameSettings.Instance.FindBoardInfo(size);
         _fieldImage.sprite = boardInfo.BoardSprite;
         _tilesContainer.localScale = Vector3.one * boardInfo.FieldScale;
     }

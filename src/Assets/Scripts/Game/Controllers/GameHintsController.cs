@@ -22,14 +22,14 @@ public class GameHintsController : MonoBehaviour
             return;
         }
 
-        if (MonoSingleton<GameApp>.Instance.UserData.GameHint1Shown)
+        if (GameApp.Instance.UserData.GameHint1Shown)
         {
             return;
         }
 
-        for (var i = 1; i <= ScriptableSingleton<GameSettings>.Instance.GetLevelsCount(); i++)
+        for (var i = 1; i <= GameSettings.Instance.GetLevelsCount(); i++)
         {
-            if (MonoSingleton<GameApp>.Instance.UserData.GetLevelTopGrade(i) >= 10)
+            if (GameApp.Instance.UserData.GetLevelTopGrade(i) >= 10)
             {
                 return;
             }
@@ -44,7 +44,7 @@ public class GameHintsController : MonoBehaviour
     private IEnumerator ScenarioCoroutine()
     {
         yield return new WaitWhileAnyMenuOpen();
-        MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.GameHint);
+        MenuManagerUI.Instance.PushMenu(MenuType.GameHint);
         _scenario = null;
     }
 }

@@ -57,12 +57,12 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
         }
         _scrollRect.content.DetachChildren();
 
-        for (var level = 1; level <= ScriptableSingleton<GameSettings>.Instance.GetLevelsCount(); level++)
+        for (var level = 1; level <= GameSettings.Instance.GetLevelsCount(); level++)
         {
             PageGunsCollectionUI lastPageFromLevel = null;
-            for (var grade = 1; grade <= ScriptableSingleton<GameSettings>.Instance.GetTileMaxGrade(level); grade++)
+            for (var grade = 1; grade <= GameSettings.Instance.GetTileMaxGrade(level); grade++)
             {
-                var gradeInfo = ScriptableSingleton<GameSettings>.Instance.GetTileGradeInfo(level, grade);
+                var gradeInfo = GameSettings.Instance.GetTileGradeInfo(level, grade);
                 if (gradeInfo.SpriteCollectionOpen == null)
                 {
                     continue;
@@ -76,7 +76,7 @@ public class GunCollectionScrollControllerUI : MonoBehaviour, IBeginDragHandler,
                     lastPageFromLevel.name = $"Page_{_scrollRect.content.childCount}_Level_{level}";
                 }
 
-                var topGrade = MonoSingleton<GameApp>.Instance.UserData.GetLevelTopGrade(level);
+                var topGrade = GameApp.Instance.UserData.GetLevelTopGrade(level);
                 Instantiate(_elementPrefab, lastPageFromLevel.transform).Init(level, grade, grade <= topGrade);
             }
 

@@ -2,5 +2,5 @@ using UnityEngine;
 
 public class WaitWhileAnyMenuOpen : CustomYieldInstruction
 {
-    public override bool keepWaiting => MonoSingleton<MenuManagerUI>.Instance.IsAnyOpen();
+    public override bool keepWaiting => MenuManagerUI.Instance.IsAnyOpen();
 }

@@ -42,7 +42,7 @@ public class BoosterButtonUI : MonoBehaviour
     }
     private void Refresh( )
     {
-        long Count = MonoSingleton<GameApp>.Instance.UserData.Get(_resource);
+        long Count = GameApp.Instance.UserData.Get(_resource);
         _textCount.text = Count.ToString();
 
         var wasInteractable = _button.interactable;
@@ -50,22 +50,22 @@ public class BoosterButtonUI : MonoBehaviour
         switch (_resource)
         { 
             case Resource.ClearBooster:
-                _button.interactable = MonoSingleton<Game>.Instance.CheckForClear() || MonoSingleton<GameApp>.Instance.UserData.Get(_resource) <= 0;
+                _button.interactable = Game.Instance.CheckForClear() || GameApp.Instance.UserData.Get(_resource) <= 0;
                 break;
             case Resource.UndoBooster:
-                _button.interactable = MonoSingleton<Game>.Instance.CheckForUndo() || MonoSingleton<GameApp>.Instance.UserData.Get(_resource) <= 0;
+                _button.interactable = Game.Instance.CheckForUndo() || GameApp.Instance.UserData.Get(_resource) <= 0;
                 break;
             case Resource.UpgradeBooster:
-                _button.interactable = MonoSingleton<Game>.Instance.CheckForUpgrade() || MonoSingleton<GameApp>.Instance.UserData.Get(_resource) <= 0;
+                _button.interactable = Game.Instance.CheckForUpgrade() || GameApp.Instance.UserData.Get(_resource) <= 0;
                 break;
             case Resource.HammerBooster:
-                _button.interactable = MonoSingleton<Game>.Instance.CheckForHammer() || MonoSingleton<GameApp>.Instance.UserData.Get(_resource) <= 0;
+                _button.interactable = Game.Instance.CheckForHammer() || GameApp.Instance.UserData.Get(_resource) <= 0;
                 break;
         }
 
         if (wasInteractable && !_button.interactable)
         {
-            if(!MonoSingleton<Game>.Instance.TutorialMode)
+            if(!Game.Instance.TutorialMode)
                 _animation.Skeleton.SetSkin("off");
         }
         else if (!wasInteractable && _button.interactable)
@@ -78,59 +78,59 @@ public class BoosterButtonUI : MonoBehaviour
     {
         _animation.AnimationState.SetAnimation(0, _pressAnimName, false);
 
-        if (MonoSingleton<GameApp>.Instance.UserData.Get(_resource) <= 0)
+        if (GameApp.Instance.UserData.Get(_resource) <= 0)
         {
             ShopMenuUI.Change(_shopOpen);
             return;
         }
 
-        if (MonoSingleton<Game>.Instance.State == GameState.UpgradeBooster)
+        if (Game.Instance.State == GameState.UpgradeBooster)
         {
-            MonoSingleton<Game>.Instance.CancelUpgradeBooster();
+            Game.Instance.CancelUpgradeBooster();
             return;
         }
 
-        if (MonoSingleton<Game>.Instance.State == GameState.HammerBooster)
+        if (Game.Instance.State == GameState.HammerBooster)
         {
-            MonoSingleton<Game>.Instance.CancelHammerBooster();
+            Game.Instance.CancelHammerBooster();
             return;
         }
 
         switch (_resource)
         {
             case Resource.UndoBooster:
-                if (MonoSingleton<Game>.Instance.CanUndo )
+                if (Game.Instance.CanUndo )
                 {
-                    MonoSingleton<GameApp>.Instance.UserData.Consume(_resource , 1 );
-                    MonoSingleton<Game>.Instance.UndoBooster();
+                    GameApp.Instance.UserData.Consume(_resource , 1 );
+                    Game.Instance.UndoBooster();
                 }
                 break;
 
             case Resource.ClearBooster:
-                if( MonoSingleton<Game>.Instance.CanClear )
+                if( Game.Instance.CanClear )
                 {
-                    MonoSingleton<GameApp>.Instance.UserData.Consume(_resource , 1 );
-                    MonoSingleton<Game>.Instance.ClearBooster();
+                    GameApp.Instance.UserData.Consume(_resource , 1 );
+                    Game.Instance.ClearBooster();
                 }
                 break;
 
             case Resource.UpgradeBooster:
-                if (MonoSingleton<Game>.Instance.CanUpgrade)
+                if (Game.Instance.CanUpgrade)
                 {
-                    MonoSingleton<Game>.Instance.UpgradeBooster((bool success) => {
+                    Game.Instance.UpgradeBooster((bool success) => {
                         if (success)
-                            MonoSingleton<GameApp>.Instance.UserData.Consume(_resource, 1);
+                            GameApp.Instance.UserData.Consume(_resource, 1);
                     });
 
                 }
                 break;
 
             case Resource.HammerBooster:
-                if (MonoSingleton<Game>.Instance.CanHammer)
+                if (Game.Instance.CanHammer)
                 {
-                    MonoSingleton<Game>.Instance.HammerBooster((bool success) => {
+                    Game.Instance.HammerBooster((bool success) => {
                         if (success)
-                            MonoSingleton<GameApp>.Instance.UserData.Consume(_resource, 1);
+                            GameApp.Instance.UserData.Consume(_resource, 1);
                     });
                 }
                 break;

@@ -8,7 +8,7 @@ public class MenuStackHiderAllUI : MonoBehaviour
     void Start()
     {
         MessagesSystem.AddListener<MenuApperanceMessage>(OnMenuApperance);
-        var anyOpened = MonoSingleton<MenuManagerUI>.Instance.IsAnyOpen();
+        var anyOpened = MenuManagerUI.Instance.IsAnyOpen();
         ActiveTarget(anyOpened ? _show : !_show);
     }
 

@@ -10,7 +10,7 @@ public class MenuStackHiderUI : MonoBehaviour
     void Start()
     {
         MessagesSystem.AddListener<MenuApperanceMessage>(OnMenuApperance);
-        var inStack = _types.Any(t => MonoSingleton<MenuManagerUI>.Instance.InStack(t));
+        var inStack = _types.Any(t => MenuManagerUI.Instance.InStack(t));
         ActiveTarget(inStack ? _show : !_show);
     }
 

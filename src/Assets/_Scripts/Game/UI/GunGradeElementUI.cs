@@ -28,7 +28,7 @@ public class GunGradeElementUI : MonoBehaviour
         _level = level;
         _grade = grade;
         
-        var gradeInfo       = ScriptableSingleton<GameSettings>.Instance.GetTileGradeInfo(_level, _grade);
+        var gradeInfo       = GameSettings.Instance.GetTileGradeInfo(_level, _grade);
         _image.sprite       = gradeInfo.Sprite;
         
         name      = "Grade " + level + "_" + grade;
@@ -65,7 +65,7 @@ public class GunGradeElementUI : MonoBehaviour
     {
         IsOpened = true;
         
-        if (playSound) MonoSingleton<SoundController>.Instance.Play(SoundId.GradesBoxExplosion);
+        if (playSound) SoundController.Instance.Play(SoundId.GradesBoxExplosion);
         
         _animation.enabled = true;
         var track = _animation.AnimationState.SetAnimation(0, "boom", false);

@@ -18,7 +18,7 @@ public class GunGradeUI : MonoBehaviour
     
     public void Setup(int level, int grade)
     {
-        TileGradeInfo gradeInfo = ScriptableSingleton<GameSettings>.Instance.GetTileGradeInfo(level, grade);
+        TileGradeInfo gradeInfo = GameSettings.Instance.GetTileGradeInfo(level, grade);
         _image.sprite = gradeInfo.Sprite;
     }
 }

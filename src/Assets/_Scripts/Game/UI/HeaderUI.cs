@@ -24,7 +24,7 @@ public class HeaderUI : MonoBehaviour
         MessagesSystem.AddListener<GameEndMessage>(OnGameEnd);
         MessagesSystem.AddListener<MenuApperanceMessage>(OnMenuEvent);
 
-        _game = MonoSingleton<Game>.Instance;
+        _game = Game.Instance;
     }
 
     void OnDestroy()

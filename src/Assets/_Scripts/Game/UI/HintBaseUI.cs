@@ -13,8 +13,8 @@ public abstract class HintBaseUI : MonoBehaviour
     public bool               IsVisible => gameObject.activeSelf;
     public bool               IsOpened  { get; private set; }
 
-    protected Game             Game => MonoSingleton<Game>.Instance;
-    protected GameApp          App => MonoSingleton<GameApp>.Instance;
+    protected Game             Game => Game.Instance;
+    protected GameApp          App => GameApp.Instance;
     protected SkeletonGraphic  Anim => _animation;
 
     //-----------------------------------------------------------------------------

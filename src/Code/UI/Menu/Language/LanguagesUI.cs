@@ -34,8 +34,8 @@ public class LanguagesUI : BaseMenuUI
       
       languages.Sort( ( a, b ) =>
       {
-         LocalizationFont f1 = ScriptableSingleton<GameSettings>.Instance.GetFontData( a.Language );
-         LocalizationFont f2 = ScriptableSingleton<GameSettings>.Instance.GetFontData( b.Language );
+         LocalizationFont f1 = GameSettings.Instance.GetFontData( a.Language );
+         LocalizationFont f2 = GameSettings.Instance.GetFontData( b.Language );
          
          if ( f1.Order == f2.Order )
          {

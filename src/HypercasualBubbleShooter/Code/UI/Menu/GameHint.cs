@@ -22,7 +22,7 @@ public class GameHint : BaseMenuUI
    private IEnumerator AnimOpenCoroutine()
    {
       Anim.enabled = true;
-      MonoSingleton<GameApp>.Instance.UserData.GameHint1Shown = true;
+      GameApp.Instance.UserData.GameHint1Shown = true;
       SetMenuSkin( "1btn" );
       yield return PlayAnimation( "Hint_open" );
    }

@@ -66,9 +66,9 @@ public class GameOverUI : BaseMenuUI
    {
       yield return PlayAnimation( "GameOver_share" );
 
-      if ( MonoSingleton<Game>.Instance.LastGameResults != null )
+      if ( Game.Instance.LastGameResults != null )
       {
-         yield return MonoSingleton<GameResultsShareUI>.Instance.Show( MonoSingleton<Game>.Instance.LastGameResults, Type );
+         yield return GameResultsShareUI.Instance.Show( Game.Instance.LastGameResults, Type );
       }
    }
 

@@ -254,7 +254,7 @@ public class FirebaseAnalyticsController : AnalyticsBase
 	private void OnGameRestartUIMessage(object sender, GameRestartUIMessage msg)
 	{
 		if (msg.LastTutorMode) return;
-		var topGrade = MonoSingleton<GameApp>.Instance.UserData.GetLevelTopGrade(msg.CurrentLevel);
+		var topGrade = GameApp.Instance.UserData.GetLevelTopGrade(msg.CurrentLevel);
 		if (topGrade <= 0)
 		{
 			return;

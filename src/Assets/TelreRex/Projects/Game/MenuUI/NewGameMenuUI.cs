@@ -254,7 +254,7 @@ public class NewGameMenuUI : BaseMenuUI
         _buttonClose.interactable = !noCloseButton;
         skin += (noCloseButton) ? "_nox" : "";
 
-        var levelUnlocked = MonoSingleton<GameApp>.Instance.UserData.Get(Resource.OpenLevel);
+        var levelUnlocked = GameApp.Instance.UserData.Get(Resource.OpenLevel);
         if (levelUnlocked < firstLevel)
         {
             _lockFirstGraphic.enabled = true;
@@ -298,7 +298,7 @@ public class NewGameMenuUI : BaseMenuUI
         var maxTileNumber = Game.Board.GetTopGrade();
         var oldLevel = Game.TilesLevel;
         var oldTutor = Game.TutorialMode;
-        var backIndex = MonoSingleton<BackgroundUI>.Instance.ChangeBackground();
+        var backIndex = BackgroundUI.Instance.ChangeBackground();
 
         MessagesSystem.Send(this, new GameRestartUIMessage(FromMenu?.Type ?? MenuType.Main, oldLevel, maxTileNumber,
             level, grade, scores, oldTutor, _afterFirstTutor, backIndex));
@@ -340,7 +340,7 @@ public class NewGameMenuUI : BaseMenuUI
 
         if (_unlockGraphicReference != null)
         {
-            MonoSingleton<SoundController>.Instance.Play(SoundId.TilesUnlock);
+            SoundController.Instance.Play(SoundId.TilesUnlock);
             var entry = _unlockGraphicReference.AnimationState.SetAnimation(0, "unlock", false);
             yield return new WaitForSpineAnimationComplete(entry);
             _unlockGraphicReference = null;
@@ -364,13 +364,13 @@ public class NewGameMenuUI : BaseMenuUI
     private IEnumerator AnimLevelButtonCoroutine(int level, string name, SkeletonGraphic lockGraphic, Vector3 hintPos)
     {
         var levelInfo = GameSettings.Instance.GetLevelInfo(level);
-        if (MonoSingleton<GameApp>.Instance.UserData.Get(Resource.OpenLevel) >= level)
+        if (GameApp.Instance.UserData.Get(Resource.OpenLevel) >= level)
         {
-            MonoSingleton<SoundController>.Instance.Play(SoundId.ButtonStart);
+            SoundController.Instance.Play(SoundId.ButtonStart);
 
             yield return PlayAnimation(name);
 
-            var playerGrade = MonoSingleton<GameApp>.Instance.UserData.GetLevelTopGrade(level);
+            var playerGrade = GameApp.Instance.UserData.GetLevelTopGrade(level);
             if (playerGrade >= 5)
             {
                 playerGrade = Math.Min(
@@ -387,7 +387,7 @@ public class NewGameMenuUI : BaseMenuUI
         }
         else
         {
-            MonoSingleton<SoundController>.Instance.Play(SoundId.TileWithChain);
+            SoundController.Instance.Play(SoundId.TileWithChain);
             lockGraphic.AnimationState.SetAnimation(0, "locked", false);
 
             yield return BubbleHintUI.Show(hintPos, "", levelInfo.UnlockTextKey, "text_tapcontinue", BubbleType.Arrow4);
@@ -479,7 +479,7 @@ public class NewGameMenuUI : BaseMenuUI
             _level = level;
 
             var skinName = GameSettings.Instance.GetTileGradeInfo(level, grade).SkinName;
-            if (MonoSingleton<GameApp>.Instance.UserData.GradesStyle == GradeStyleType.Power)
+            if (GameApp.Instance.UserData.GradesStyle == GradeStyleType.Power)
             {
                 skinName = "v2" + skinName;
             }
@@ -522,16 +522,16 @@ public class NewGameMenuUI : BaseMenuUI
             if (MonoSingleton<GameApp>.Instance.NoAdsMode(false))
             {
                 _actionRestartGame(_level, _grade);
-                MonoSingleton<MenuManagerUI>.Instance.PopAll();
+                MenuManagerUI.Instance.PopAll();
             }
             else
             {
-                MonoSingleton<GameApp>.Instance.Ads.ShowVideo(VideoReasonType.StartWithGrade, (success, result) =>
+                GameApp.Instance.Ads.ShowVideo(VideoReasonType.StartWithGrade, (success, result) =>
                 {
                     if(!success) return;
                     
                     _actionRestartGame(_level, _grade);
-                    MonoSingleton<MenuManagerUI>.Instance.PopAll();
+                    MenuManagerUI.Instance.PopAll();
                 });
             }
         }

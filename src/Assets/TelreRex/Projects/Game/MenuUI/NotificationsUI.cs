@@ -31,7 +31,7 @@ public class NotificationsUI : BaseMenuUI
     //------------------------------------------------------------------------------------------------------------------
     private IEnumerator AnimOpenCoroutine()
     {
-        MonoSingleton<GameApp>.Instance.UserData.AllowNotificationsShown = DateTime.Now;
+        GameApp.Instance.UserData.AllowNotificationsShown = DateTime.Now;
         
         Anim.enabled = true;
         yield return PlayAnimation("Terms_open");
@@ -47,15 +47,15 @@ public class NotificationsUI : BaseMenuUI
     {
         SetInteractibleUI(false);
         yield return PlayAnimation("Terms_link");
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        MenuManagerUI.Instance.PopMenu();
     }
 
     private IEnumerator AnimAllowButtonCoroutine()
     {
         SetInteractibleUI(false);
         yield return PlayAnimation("Terms_yes");
-        MonoSingleton<GameApp>.Instance.UserData.NotificationsActive = true;
-        yield return MonoSingleton<NotificationsControllerMB>.Instance.Activate();
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        GameApp.Instance.UserData.NotificationsActive = true;
+        yield return NotificationsControllerMB.Instance.Activate();
+        MenuManagerUI.Instance.PopMenu();
     }
 }

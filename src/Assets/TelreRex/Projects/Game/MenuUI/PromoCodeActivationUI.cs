@@ -106,7 +106,7 @@ public class PromoCodeActivationUI : BaseMenuUI
         yield return PlayAnimation("Promocode_activation_submit");
         if (!string.IsNullOrEmpty(_inputCode.text))
         {
-            MonoSingleton<InvitesControllerMB>.Instance.SubmitInvite(_inputCode.text, (error, result) =>
+            InvitesControllerMB.Instance.SubmitInvite(_inputCode.text, (error, result) =>
             {
                 if (error == InviteError.Ok && result != null)
                 {

@@ -46,7 +46,7 @@ public class PromoCodeInviteUI : BaseMenuUI
 
         var error = InviteError.Ok;
         _inviteCode = "";
-        yield return MonoSingleton<InvitesControllerMB>.Instance.GetInviteCode((result, code) =>
+        yield return InvitesControllerMB.Instance.GetInviteCode((result, code) =>
         {
             error = result;
             _inviteCode = code;

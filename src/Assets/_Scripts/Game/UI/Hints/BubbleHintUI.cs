@@ -22,19 +22,19 @@ public class BubbleHintUI : HintBaseUI
 
     public static Coroutine ShowYesNoBig(string keyTitle, string keyText, string keyButtonYes, string keyButtonNo)
     {
-        return MonoSingleton<HintsManagerUI>.Instance
+        return HintsManagerUI.Instance
             .Show(HintType.BubbleHint, true, BubbleType.YesNoBig, null, keyTitle, keyText, keyButtonYes, keyButtonNo);    
     }
     
     public static Coroutine Show(string keyTitle, string keyText, string keyButton, BubbleType type = BubbleType.Default, bool modal = false)
     {
-        return MonoSingleton<HintsManagerUI>.Instance
+        return HintsManagerUI.Instance
             .Show(HintType.BubbleHint, modal, type, null, keyTitle, keyText, keyButton);    
     }
     
     public static Coroutine Show(Vector2 pos, string keyTitle, string keyText, string keyButton, BubbleType type = BubbleType.Default, bool modal = false)
     {
-        return MonoSingleton<HintsManagerUI>.Instance
+        return HintsManagerUI.Instance
             .Show(HintType.BubbleHint, modal, type, pos, keyTitle, keyText, keyButton);    
     }
 

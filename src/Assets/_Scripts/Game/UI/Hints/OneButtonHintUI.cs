@@ -14,7 +14,7 @@ public class OneButtonHintUI : HintBaseUI
 
     public static Coroutine Show(string keyText)
     {
-        return MonoSingleton<HintsManagerUI>.Instance
+        return HintsManagerUI.Instance
             .Show(HintType.OneButtonHint, false, keyText);    
     }
     

@@ -28,7 +28,7 @@ public class LanguageElementUI : MonoBehaviour
     public void Setup(GameLanguage language)
     {
         _language = language;
-        _label.font = ScriptableSingleton<GameSettings>.Instance.GetFontData(_language).Font;
+        _label.font = GameSettings.Instance.GetFontData(_language).Font;
         
         var key = $"lang_{language}".ToLower();
         _label.text = Localization.GetString(key);

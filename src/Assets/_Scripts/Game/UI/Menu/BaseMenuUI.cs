@@ -11,8 +11,8 @@ public abstract class BaseMenuUI : MonoBehaviour
 
     public abstract MenuType Type { get; }
 
-    protected Game Game => MonoSingleton<Game>.Instance;
-    protected GameApp App => MonoSingleton<GameApp>.Instance;
+    protected Game Game => Game.Instance;
+    protected GameApp App => GameApp.Instance;
     protected SkeletonGraphic Anim => _animation;
     protected BaseMenuUI      FromMenu { get; private set; }
 

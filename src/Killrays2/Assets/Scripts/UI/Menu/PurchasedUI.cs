@@ -14,11 +14,11 @@ public class PurchasedUI : BaseMenuUI {
     }
 
     public static void Push(RewardResult rewardResult) {
-        MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Purchase, rewardResult);
+        MenuManagerUI.Instance.PushMenu(MenuType.Purchase, rewardResult);
     }
 
     public static void Change(RewardResult rewardResult) {
-        MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.Purchase, rewardResult);
+        MenuManagerUI.Instance.ChangeMenu(MenuType.Purchase, rewardResult);
     }
 
     protected override IEnumerator OnEnter(StackOperation operation, BaseMenuUI fromMenu, params object[] data) {
@@ -138,7 +138,7 @@ public class PurchasedUI : BaseMenuUI {
     }
 
     private void OnGesture(Gesture gesture) {
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        MenuManagerUI.Instance.PopMenu();
     }
 
     private IEnumerator AnimOpenCoroutine() {

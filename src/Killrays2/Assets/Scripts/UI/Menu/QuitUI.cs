@@ -37,7 +37,7 @@ public class QuitUI : BaseMenuUI {
     private IEnumerator AnimLaterButtonCoroutine() {
         SetInteractibleUI(false);
         yield return PlayAnimation("Exit_no");
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        MenuManagerUI.Instance.PopMenu();
     }
 
     private IEnumerator AnimYesButtonCoroutine() {

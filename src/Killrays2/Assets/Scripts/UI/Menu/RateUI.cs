@@ -25,14 +25,14 @@ public class RateUI : BaseMenuUI {
     }
 
     public void ClosePressed() {
-        MonoSingleton<GameApp>.Instance.UserData.RateUsDisabled = true;
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        GameApp.Instance.UserData.RateUsDisabled = true;
+        MenuManagerUI.Instance.PopMenu();
     }
 
     private IEnumerator AnimOpenCoroutine() {
         Anim.enabled = true;
         yield return PlayAnimation("Like_open");
-        MonoSingleton<GameApp>.Instance.UserData.RateUsShown = DateTime.Now;
+        GameApp.Instance.UserData.RateUsShown = DateTime.Now;
     }
 
     private IEnumerator AnimCloseCoroutine() {
@@ -43,14 +43,14 @@ public class RateUI : BaseMenuUI {
     private IEnumerator AnimLaterButtonCoroutine() {
         SetInteractibleUI(false);
         yield return PlayAnimation("Like_later");
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        MenuManagerUI.Instance.PopMenu();
     }
 
     private IEnumerator AnimYesButtonCoroutine() {
         SetInteractibleUI(false);
         yield return PlayAnimation("Like_yes");
-        MonoSingleton<GameApp>.Instance.OpenRateUs();
-        MonoSingleton<GameApp>.Instance.UserData.RateUsDisabled = true;
-        MonoSingleton<MenuManagerUI>.Instance.PopMenu();
+        GameApp.Instance.OpenRateUs();
+        GameApp.Instance.UserData.RateUsDisabled = true;
+        MenuManagerUI.Instance.PopMenu();
     }
 }

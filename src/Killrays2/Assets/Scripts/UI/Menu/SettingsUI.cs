@@ -29,13 +29,13 @@ public class SettingsUI : BaseMenuUI {
     }
 
     public void SoundTogglePressed() {
-        MonoSingleton<GameApp>.Instance.UserData.SoundsEnabled = !MonoSingleton<GameApp>.Instance.UserData.SoundsEnabled;
-        StartCoroutine(AnimToggleCoroutine(_toggleAnimSound, _toggleStateSound, MonoSingleton<GameApp>.Instance.UserData.SoundsEnabled));
+        GameApp.Instance.UserData.SoundsEnabled = !GameApp.Instance.UserData.SoundsEnabled;
+        StartCoroutine(AnimToggleCoroutine(_toggleAnimSound, _toggleStateSound, GameApp.Instance.UserData.SoundsEnabled));
     }
 
     public void MusicTogglePressed() {
-        MonoSingleton<GameApp>.Instance.UserData.MusicEnabled = !MonoSingleton<GameApp>.Instance.UserData.MusicEnabled;        
-        StartCoroutine(AnimToggleCoroutine(_toggleAnimMusic, _toggleStateMusic, MonoSingleton<GameApp>.Instance.UserData.MusicEnabled));
+        GameApp.Instance.UserData.MusicEnabled = !GameApp.Instance.UserData.MusicEnabled;        
+        StartCoroutine(AnimToggleCoroutine(_toggleAnimMusic, _toggleStateMusic, GameApp.Instance.UserData.MusicEnabled));
     }
 
     public void LikePressed() {
@@ -67,7 +67,7 @@ public class SettingsUI : BaseMenuUI {
     }
 
     public void UpdateStateText() {
-        switch (MonoSingleton<GameApp>.Instance.UserData.GradesStyle) {
+        switch (GameApp.Instance.UserData.GradesStyle) {
             case GradeStyleType.Numbers: {
                 _stateGradeStyles.text = "1..2..3..4";
                 break;
@@ -78,7 +78,7 @@ public class SettingsUI : BaseMenuUI {
             }
         }
 
-        var key = ("lang_" + MonoSingleton<GameApp>.Instance.UserData.Language).ToLower();
+        var key = ("lang_" + GameApp.Instance.UserData.Language).ToLower();
         Localization.LocalizeText(_stateLanguage, key);
     }
 
@@ -87,8 +87,8 @@ public class SettingsUI : BaseMenuUI {
         UpdateStateText();
         SetMenuSkin("sound_on");
         
-        var isSound = MonoSingleton<GameApp>.Instance.UserData.SoundsEnabled;
-        var isMusic = MonoSingleton<GameApp>.Instance.UserData.MusicEnabled;
+        var isSound = GameApp.Instance.UserData.SoundsEnabled;
+        var isMusic = GameApp.Instance.UserData.MusicEnabled;
         SetToggleCoroutine(_toggleAnimSound, _toggleStateSound, isSound);
         SetToggleCoroutine(_toggleAnimMusic, _toggleStateMusic, isMusic);
 
@@ -107,33 +107,33 @@ public class SettingsUI : BaseMenuUI {
     }
 
     private IEnumerator AnimTutorButtonCoroutine() {
-        if (MonoSingleton<Game>.Instance.TutorialMode) {
+        if (Game.Instance.TutorialMode) {
             yield break;
         }
 
         SetInteractibleUI(false);
         yield return PlayAnimation("Settings_tutorial");
-        MonoSingleton<MenuManagerUI>.Instance.ChangeMenu(MenuType.Tutorial);
+        MenuManagerUI.Instance.ChangeMenu(MenuType.Tutorial);
     }
 
     private IEnumerator AnimLanguageButtonCoroutine() {
-        if (MonoSingleton<Game>.Instance.TutorialMode) {
+        if (Game.Instance.TutorialMode) {
             yield break;
         }
 
         SetInteractibleUI(false);
         yield return PlayAnimation("Settings_language");
-        MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.Language);
+        MenuManagerUI.Instance.PushMenu(MenuType.Language);
     }
 
     private IEnumerator AnimGradeStyleButtonCoroutine() {
-        if (MonoSingleton<Game>.Instance.TutorialMode) {
+        if (Game.Instance.TutorialMode) {
             yield break;
         }
 
         yield return PlayAnimation("Settings_grade");
 
-        var userData = MonoSingleton<GameApp>.Instance.UserData;
+        var userData = GameApp.Instance.UserData;
         if (userData.GradesStyle == GradeStyleType.Numbers) {
             userData.GradesStyle = GradeStyleType.Power;
         }
@@ -147,13 +147,13 @@ public class SettingsUI : BaseMenuUI {
     private IEnumerator AnimLikeButtonCoroutine() {
         yield return PlayAnimation("Settings_like");
 
-        var gameResult = new GameResults(GameResults.State.Win, MonoSingleton<Game>.Instance.Timer, MonoSingleton<Game>.Instance.Board.GetTopGrade(), MonoSingleton<Game>.Instance.TilesLevel, -1, MonoSingleton<Game>.Instance.Scores);
-        yield return MonoSingleton<GameResultsShareUI>.Instance.Show(gameResult, Type);
+        var gameResult = new GameResults(GameResults.State.Win, Game.Instance.Timer, Game.Instance.Board.GetTopGrade(), Game.Instance.TilesLevel, -1, Game.Instance.Scores);
+        yield return GameResultsShareUI.Instance.Show(gameResult, Type);
     }
 
     private IEnumerator AnimStarButtonCoroutine() {
         yield return PlayAnimation("Settings_star");
-        MonoSingleton<MenuManagerUI>.Instance.PushMenu(MenuType.GunsCollection);
+        MenuManagerUI.Instance.PushMenu(MenuType.GunsCollection);
     }
 
     private IEnumerator AnimSizeButtonCoroutine() {
