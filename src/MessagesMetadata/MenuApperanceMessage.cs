@@ -20,7 +20,7 @@ public class MenuApperanceMessage : MessageBase
     public MenuType? FromMenu { get; private set; }
     #endregion
 
-    public MenuApperanceMessage(MenuType menuType, MenuType? menu, EventType eventType, StackOperation operation)
+    public MenuApperanceMessage(MenuType menuType, MenuType? otherMenu, EventType eventType, StackOperation operation)
     {
         Menu = menuType;
         Event = eventType;
@@ -29,11 +29,11 @@ public class MenuApperanceMessage : MessageBase
         {
             case EventType.EnterComplete:
             case EventType.Enter:
-                FromMenu = menu;
+                FromMenu = otherMenu;
                 break;
             case EventType.Exit:
             case EventType.ExitComplete:
-                ToMenu = menu;
+                ToMenu = otherMenu;
                 break;
         }
     }

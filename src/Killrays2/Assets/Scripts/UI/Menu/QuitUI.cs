@@ -21,7 +21,7 @@ public class QuitUI : BaseMenuUI {
     }
 
     public void NoPressed() {
-        StartCoroutine(AnimLaterButtonCoroutine());
+        StartCoroutine(AnimNoButtonCoroutine());
     }
 
     private IEnumerator AnimOpenCoroutine() {
@@ -34,7 +34,7 @@ public class QuitUI : BaseMenuUI {
         Anim.enabled = false;
     }
 
-    private IEnumerator AnimLaterButtonCoroutine() {
+    private IEnumerator AnimNoButtonCoroutine() {
         SetInteractibleUI(false);
         yield return PlayAnimation("Exit_no");
         MenuManagerUI.Instance.PopMenu();

@@ -89,8 +89,8 @@ public class SettingsUI : BaseMenuUI {
         
         var isSound = GameApp.Instance.UserData.SoundsEnabled;
         var isMusic = GameApp.Instance.UserData.MusicEnabled;
-        SetToggleCoroutine(_toggleAnimSound, _toggleStateSound, isSound);
-        SetToggleCoroutine(_toggleAnimMusic, _toggleStateMusic, isMusic);
+        SetToggle(_toggleAnimSound, _toggleStateSound, isSound);
+        SetToggle(_toggleAnimMusic, _toggleStateMusic, isMusic);
 
         yield return PlayAnimation("Settings_open");
     }
@@ -167,7 +167,7 @@ public class SettingsUI : BaseMenuUI {
         yield return new WaitForSpineAnimationComplete(track);
     }
 
-    private void SetToggleCoroutine(SkeletonGraphic toggle, Text state, bool enabled) {
+    private void SetToggle(SkeletonGraphic toggle, Text state, bool enabled) {
         Localization.LocalizeText(state, enabled ? "title_on" : "title_off");
         var trackName = enabled ? "swt_on" : "swt_off";
         var track = toggle.AnimationState.SetAnimation(0, trackName, false);
